@@ -1,0 +1,133 @@
+using GarnoNo;
+using GarnoNo.Popup;
+
+using System;
+
+using UnityEngine;
+
+public class PopupMarket : PopupBase
+{
+    [SerializeField]
+    private MarketHandler marketHandler;
+
+    [SerializeField]
+    private RubyBonusButton rubyBonusButton;
+
+    private static readonly string TimestampKey = "Timestamp";
+
+    private bool isTimestampLoaded;
+
+    private DateTime _timestamp;
+
+    private DateTime timestamp
+    {
+        get
+        {
+            if (!isTimestampLoaded)
+            {
+                var test = PlayerPrefs.GetString(TimestampKey, DateTime.UtcNow.ToFileTimeUtc().ToString());
+                var timeStamp = Convert.ToInt64(test);
+
+                isTimestampLoaded = true;
+                _timestamp = DateTime.FromFileTimeUtc(timeStamp);
+            }
+            return _timestamp;
+        }
+
+        set 
+        {
+            PlayerPrefs.SetString(TimestampKey, value.ToFileTimeUtc().ToString());
+
+            _timestamp = value;
+        }
+    }
+
+    private static readonly string TimesAwardedKey = "TimesAwarded";
+
+    private bool isTimesAwardedLoaded;
+
+    private int _timesAwarded;
+
+    private int timesAwarded
+    {
+        get
+        {
+            if (!isTimesAwardedLoaded)
+            {
+                isTimesAwardedLoaded = true;
+                _timesAwarded = PlayerPrefs.GetInt(TimesAwardedKey, 0);
+            }
+
+            return _timesAwarded;
+        }
+
+        set 
+        {
+            _timesAwarded = value;
+            PlayerPrefs.SetInt(TimesAwardedKey, value);
+        }
+    }
+
+    void Start()
+    {
+
+	}
+	
+	void Update()
+    {
+
+	}
+
+    public void Init()
+    {
+        SoundManager.PlaySound(AudioTypes.Popup);
+        
+        marketHandler.InitializeUI();
+
+        HandleTimesAwarded();
+        
+        HandleRubyBonusButton();
+        
+        rubyBonusButton.OnRewardCollected += OnRubyCollected;
+        rubyBonusButton.OnRewardCollected += marketHandler.UpdateUI;
+    }
+
+    private void HandleRubyBonusButton()
+    {
+        if (timesAwarded < 10)
+        {
+            rubyBonusButton.gameObject.SetActive(true);
+        }
+        else
+        {
+            rubyBonusButton.gameObject.SetActive(false);
+        }
+    }
+    
+    private void HandleTimesAwarded()
+    {
+        var seconds = (long)DateTime.UtcNow.Subtract(timestamp).TotalSeconds;
+        
+        if (seconds >= GameManager.Instance.GameSettings.MarketRewardButtonResetSeconds)
+        {
+            timestamp = DateTime.UtcNow;
+            timesAwarded = 0;
+        }
+    }
+
+    private void OnRubyCollected()
+    {
+        if (timesAwarded == 0)
+        {
+            timestamp = DateTime.UtcNow;
+        }
+
+        ++timesAwarded;
+        HandleRubyBonusButton();
+    }
+
+    public void CloseButtonPressed()
+    {
+        Close(0f);
+    }
+}
