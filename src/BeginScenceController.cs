@@ -1,5 +1,6 @@
 using Facebook.Unity;
 using System.Collections;
+using SimpleJSON;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;

@@ -25,4 +25,14 @@ public class Logo : RGMonoBehaviour
         hash.Add("oncomplete", "OnColorCompleted");
         iTween.ValueTo(gameObject, hash);
     }
+
+    void OnColorUpdated(Color color)
+    {
+        sprite.color = color;
+    }
+
+    void OnColorCompleted()
+    {
+        sprite.enabled = false;
+    }
 }

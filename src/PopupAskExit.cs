@@ -3,6 +3,7 @@ using DG.Tweening;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Exit dialog holding up to three promoted games in a snapping scroll view, with one page dot per

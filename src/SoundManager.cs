@@ -115,5 +115,17 @@ public enum AudioTypes
     RarePrizeSound,
     EpicPrizeSound,
     GoldenPrizeSound,
-    RubyPrizeSound
+    RubyPrizeSound,
+    Tick,
+    Tock,
+    HappySuccess,
+    RubyCollect,
+    MenuButtonDown,
+    MenuButtonUp,
+    Popup,
+    DailyClaim,
+    DailyCarUnlock,
+    UnlockCar,
+    Error,
+    RubyBonus
 }

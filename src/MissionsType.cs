@@ -1,0 +1,7 @@
+public enum MissionsType
+{
+    TotalPerfects,
+    ConsecInitialPerfects,
+    MaxConsecPerfectCount,
+    TimesEnteredFever
+}

@@ -1,0 +1,155 @@
+// Stand-in for Unity's audio (UnityEngine.AudioClip, AudioSource, UnityEngine.Audio.AudioMixerGroup/AudioMixer), plain: a source plays for its clip's length in game time, no sound.
+using UnityEngine.Audio;
+
+namespace UnityEngine.Audio
+{
+    public class AudioMixer : Object
+    {
+        public AudioMixer() { }
+    }
+
+    public class AudioMixerGroup : Object
+    {
+        [SerializeField] private AudioMixer m_AudioMixer;
+
+        public AudioMixerGroup() { }
+
+        public AudioMixer audioMixer { get => m_AudioMixer; set => m_AudioMixer = value; }
+    }
+}
+
+namespace UnityEngine
+{
+    public sealed class AudioClip : Object
+    {
+        private int m_Samples;
+        private int m_Channels;
+        private int m_Frequency;
+
+        private AudioClip() { }
+
+        public float length => m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f;
+        public int samples => m_Samples;
+        public int channels => m_Channels;
+        public int frequency => m_Frequency;
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            if (name == null) throw new System.NullReferenceException();
+            if (lengthSamples <= 0) throw new System.ArgumentException("Length of created clip must be larger than 0");
+            if (channels <= 0) throw new System.ArgumentException("Number of channels in created clip must be greater than 0");
+            if (frequency <= 0) throw new System.ArgumentException("Frequency in created clip must be greater than 0");
+            return new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+        }
+    }
+
+    public sealed class AudioSource : Behaviour
+    {
+        [SerializeField] private AudioClip m_Clip;
+        [SerializeField] private AudioMixerGroup m_OutputAudioMixerGroup;
+        [SerializeField] private float m_Volume = 1f;
+        [SerializeField] private float m_Pitch = 1f;
+        [SerializeField] private bool m_Loop;
+        [SerializeField] private bool m_Mute;
+        [SerializeField] private bool m_PlayOnAwake = true;
+
+        private bool m_Playing;
+        private bool m_Paused;
+        private float m_StartTime;
+        private float m_PausedPosition;
+        private AudioClip m_OneShotClip;
+        private float m_OneShotEnd;
+
+        public AudioClip clip { get => m_Clip; set => m_Clip = value; }
+        public AudioMixerGroup outputAudioMixerGroup { get => m_OutputAudioMixerGroup; set => m_OutputAudioMixerGroup = value; }
+        public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
+        public float pitch { get => m_Pitch; set => m_Pitch = Mathf.Clamp(value, -3f, 3f); }
+        public bool loop { get => m_Loop; set => m_Loop = value; }
+        public bool mute { get => m_Mute; set => m_Mute = value; }
+        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
+
+        public float time
+        {
+            get
+            {
+                if (m_Clip == null) return 0f;
+                if (m_Paused) return m_PausedPosition;
+                if (!m_Playing) return 0f;
+                float position = (Time.time - m_StartTime) * Mathf.Abs(m_Pitch);
+                return m_Loop && m_Clip.length > 0f ? position % m_Clip.length : Mathf.Min(position, m_Clip.length);
+            }
+        }
+
+        public bool isPlaying
+        {
+            get
+            {
+                if (!isActiveAndEnabled) return false;
+                if (m_OneShotClip != null && Time.time < m_OneShotEnd) return true;
+                if (!m_Playing || m_Paused || m_Clip == null) return false;
+                if (m_Loop) return true;
+                if (m_Pitch == 0f) return true;
+                return Time.time - m_StartTime < m_Clip.length / Mathf.Abs(m_Pitch);
+            }
+        }
+
+        public void Play()
+        {
+            if (!isActiveAndEnabled) return;
+            if (m_Paused && m_Playing)
+            {
+                UnPause();
+                return;
+            }
+            m_Playing = m_Clip != null;
+            m_Paused = false;
+            m_StartTime = Time.time;
+        }
+
+        public void Play(ulong delay) => Play();
+
+        public void Stop()
+        {
+            m_Playing = false;
+            m_Paused = false;
+            m_OneShotClip = null;
+        }
+
+        public void Pause()
+        {
+            if (!m_Playing || m_Paused) return;
+            m_PausedPosition = Mathf.Abs(m_Pitch) > 0f ? (Time.time - m_StartTime) * Mathf.Abs(m_Pitch) : 0f;
+            m_Paused = true;
+        }
+
+        public void UnPause()
+        {
+            if (!m_Paused) return;
+            m_Paused = false;
+            m_StartTime = Time.time - (Mathf.Abs(m_Pitch) > 0f ? m_PausedPosition / Mathf.Abs(m_Pitch) : 0f);
+        }
+
+        public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
+
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+            if (clip == null || !isActiveAndEnabled) return;
+            float end = Time.time + (Mathf.Abs(m_Pitch) > 0f ? clip.length / Mathf.Abs(m_Pitch) : clip.length);
+            if (m_OneShotClip == null || Time.time >= m_OneShotEnd || end > m_OneShotEnd)
+            {
+                m_OneShotClip = clip;
+                m_OneShotEnd = end;
+            }
+        }
+
+        private void OnEnable()
+        {
+            if (m_PlayOnAwake && m_Clip != null) Play();
+        }
+
+        private void OnDisable()
+        {
+            Stop();
+        }
+    }
+}

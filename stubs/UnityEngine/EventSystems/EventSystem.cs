@@ -1,0 +1,179 @@
+// Stand-in for UnityEngine.EventSystems (UIBehaviour, EventSystem, BaseEventData, PointerEventData), plain: tracks selection and which pointers are over UI, no raycasting.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+
+        public virtual bool IsActive() => isActiveAndEnabled;
+
+        public bool IsDestroyed() => this == null;
+    }
+
+    public abstract class AbstractEventData
+    {
+        protected bool m_Used;
+
+        public virtual void Reset() => m_Used = false;
+        public virtual void Use() => m_Used = true;
+        public virtual bool used => m_Used;
+    }
+
+    public class BaseEventData : AbstractEventData
+    {
+        private readonly EventSystem m_EventSystem;
+
+        public BaseEventData(EventSystem eventSystem)
+        {
+            m_EventSystem = eventSystem;
+        }
+
+        public GameObject selectedObject
+        {
+            get => m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null;
+            set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value, this); }
+        }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+            eligibleForClick = false;
+            pointerId = -1;
+            position = Vector2.zero;
+            delta = Vector2.zero;
+            pressPosition = Vector2.zero;
+            clickTime = 0f;
+            clickCount = 0;
+            dragging = false;
+            useDragThreshold = true;
+            button = InputButton.Left;
+        }
+
+        public GameObject pointerEnter { get; set; }
+        public GameObject pointerPress { get; set; }
+        public GameObject rawPointerPress { get; set; }
+        public GameObject pointerDrag { get; set; }
+        public bool eligibleForClick { get; set; }
+        public int pointerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public float clickTime { get; set; }
+        public int clickCount { get; set; }
+        public Vector2 scrollDelta { get; set; }
+        public bool useDragThreshold { get; set; }
+        public bool dragging { get; set; }
+        public InputButton button { get; set; }
+
+        public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        private static readonly List<EventSystem> m_EventSystems = new List<EventSystem>();
+
+        [SerializeField] private GameObject m_FirstSelected;
+        [SerializeField] private bool m_sendNavigationEvents = true;
+        [SerializeField] private int m_DragThreshold = 10;
+
+        private GameObject m_CurrentSelected;
+        private bool m_SelectionGuard;
+        private readonly List<KeyValuePair<int, GameObject>> m_PointersOver = new List<KeyValuePair<int, GameObject>>();
+
+        public static EventSystem current
+        {
+            get
+            {
+                m_EventSystems.RemoveAll(e => e == null);
+                return m_EventSystems.Count > 0 ? m_EventSystems[0] : null;
+            }
+            set
+            {
+                int index = m_EventSystems.IndexOf(value);
+                if (index >= 0)
+                {
+                    m_EventSystems.RemoveAt(index);
+                    m_EventSystems.Insert(0, value);
+                }
+            }
+        }
+
+        public bool sendNavigationEvents { get => m_sendNavigationEvents; set => m_sendNavigationEvents = value; }
+        public int pixelDragThreshold { get => m_DragThreshold; set => m_DragThreshold = value; }
+        public GameObject firstSelectedGameObject { get => m_FirstSelected; set => m_FirstSelected = value; }
+        public GameObject currentSelectedGameObject => m_CurrentSelected;
+        public bool alreadySelecting => m_SelectionGuard;
+
+        public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));
+
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+        {
+            if (m_SelectionGuard)
+            {
+                Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
+                return;
+            }
+
+            m_SelectionGuard = true;
+            if (selected == m_CurrentSelected)
+            {
+                m_SelectionGuard = false;
+                return;
+            }
+
+            ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.deselectHandler);
+            m_CurrentSelected = selected;
+            ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.selectHandler);
+            m_SelectionGuard = false;
+        }
+
+        public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
+
+        public bool IsPointerOverGameObject(int pointerId)
+        {
+            foreach (var entry in m_PointersOver)
+            {
+                if (entry.Key == pointerId) return entry.Value != null && entry.Value.activeInHierarchy;
+            }
+            return false;
+        }
+
+        /// <summary>Stand-in only: the host says which UI object a pointer is over (null when none), as the input module's raycast would.</summary>
+        public void SetPointerOverGameObject(int pointerId, GameObject target)
+        {
+            m_PointersOver.RemoveAll(e => e.Key == pointerId);
+            if (target != null) m_PointersOver.Add(new KeyValuePair<int, GameObject>(pointerId, target));
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            m_EventSystems.Add(this);
+        }
+
+        protected override void Start()
+        {
+            base.Start();
+            if (m_CurrentSelected == null && m_FirstSelected != null) SetSelectedGameObject(m_FirstSelected);
+        }
+
+        protected override void OnDisable()
+        {
+            m_EventSystems.Remove(this);
+            base.OnDisable();
+        }
+
+        public override string ToString() => "<b>Selected:</b>" + currentSelectedGameObject;
+    }
+}

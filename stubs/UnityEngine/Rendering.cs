@@ -1,0 +1,469 @@
+// Stand-in for Unity's renderers (Renderer, SpriteRenderer, LineRenderer, TrailRenderer, MeshRenderer, MeshFilter, Mesh, Material, SortingLayer, Gradient), plain: they hold their values, nothing is drawn.
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    public struct SortingLayer
+    {
+        private static readonly List<string> s_Names = new List<string> { "Default" };
+        private static readonly List<int> s_Ids = new List<int> { 0 };
+
+        private int m_Id;
+
+        public int id => m_Id;
+        public string name => IDToName(m_Id);
+        public int value => GetLayerValueFromID(m_Id);
+
+        public static SortingLayer[] layers
+        {
+            get
+            {
+                var result = new SortingLayer[s_Ids.Count];
+                for (int i = 0; i < s_Ids.Count; i++) result[i] = new SortingLayer { m_Id = s_Ids[i] };
+                return result;
+            }
+        }
+
+        /// <summary>Sorting layers are project settings; an unknown name joins the list, above the others, the first time it is named.</summary>
+        public static int NameToID(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return 0;
+            int index = s_Names.IndexOf(name);
+            if (index >= 0) return s_Ids[index];
+            int id = StableId(name);
+            s_Names.Add(name);
+            s_Ids.Add(id);
+            return id;
+        }
+
+        public static string IDToName(int id)
+        {
+            int index = s_Ids.IndexOf(id);
+            return index >= 0 ? s_Names[index] : "<unknown layer>";
+        }
+
+        public static int GetLayerValueFromID(int id) => Math.Max(0, s_Ids.IndexOf(id));
+
+        public static int GetLayerValueFromName(string name) => Math.Max(0, s_Names.IndexOf(name));
+
+        public static bool IsValid(int id) => s_Ids.Contains(id);
+
+        private static int StableId(string name)
+        {
+            unchecked
+            {
+                int hash = (int)2166136261;
+                foreach (char c in name) hash = (hash ^ c) * 16777619;
+                if (hash == 0) hash = 1;
+                while (s_Ids.Contains(hash)) hash++;
+                return hash;
+            }
+        }
+    }
+
+    public class Material : Object
+    {
+        [SerializeField] private List<string> m_ColorNames = new List<string>();
+        [SerializeField] private List<Color> m_Colors = new List<Color>();
+        [SerializeField] private List<string> m_FloatNames = new List<string>();
+        [SerializeField] private List<float> m_Floats = new List<float>();
+
+        public Material() { name = "New Material"; }
+
+        public Material(Material source)
+        {
+            name = source.name;
+            m_ColorNames.AddRange(source.m_ColorNames);
+            m_Colors.AddRange(source.m_Colors);
+            m_FloatNames.AddRange(source.m_FloatNames);
+            m_Floats.AddRange(source.m_Floats);
+        }
+
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+
+        public void SetColor(string name, Color value) => Set(m_ColorNames, m_Colors, name, value);
+        public Color GetColor(string name) => Get(m_ColorNames, m_Colors, name, Color.white);
+        public void SetFloat(string name, float value) => Set(m_FloatNames, m_Floats, name, value);
+        public float GetFloat(string name) => Get(m_FloatNames, m_Floats, name, 0f);
+
+        private static void Set<T>(List<string> names, List<T> values, string name, T value)
+        {
+            int index = names.IndexOf(name);
+            if (index >= 0) values[index] = value;
+            else
+            {
+                names.Add(name);
+                values.Add(value);
+            }
+        }
+
+        private static T Get<T>(List<string> names, List<T> values, string name, T fallback)
+        {
+            int index = names.IndexOf(name);
+            return index >= 0 ? values[index] : fallback;
+        }
+    }
+
+    public class Renderer : Component
+    {
+        private static readonly ConditionalWeakTable<Material, Renderer> s_MaterialOwners = new ConditionalWeakTable<Material, Renderer>();
+
+        [SerializeField] private bool m_Enabled = true;
+        [SerializeField] private Material m_Material;
+        [SerializeField] private int m_SortingLayerID;
+        [SerializeField] private int m_SortingOrder;
+
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+
+        public bool isVisible => m_Enabled && gameObject.activeInHierarchy;
+
+        public Material sharedMaterial { get => m_Material; set => m_Material = value; }
+
+        /// <summary>As in Unity, the first read gives this renderer its own copy of the shared material.</summary>
+        public Material material
+        {
+            get
+            {
+                if (m_Material == null) return null;
+                if (s_MaterialOwners.TryGetValue(m_Material, out var owner) && ReferenceEquals(owner, this)) return m_Material;
+                var instance = new Material(m_Material) { name = m_Material.name + " (Instance)" };
+                s_MaterialOwners.Add(instance, this);
+                m_Material = instance;
+                return instance;
+            }
+            set => m_Material = value;
+        }
+
+        public int sortingLayerID { get => m_SortingLayerID; set => m_SortingLayerID = value; }
+        public string sortingLayerName { get => SortingLayer.IDToName(m_SortingLayerID); set => m_SortingLayerID = SortingLayer.NameToID(value); }
+        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
+    }
+
+    public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
+
+    public sealed class SpriteRenderer : Renderer
+    {
+        [SerializeField] private Sprite m_Sprite;
+        [SerializeField] private Color m_Color = Color.white;
+        [SerializeField] private bool m_FlipX;
+        [SerializeField] private bool m_FlipY;
+        [SerializeField] private SpriteDrawMode m_DrawMode = SpriteDrawMode.Simple;
+        [SerializeField] private Vector2 m_Size = Vector2.one;
+
+        public Sprite sprite
+        {
+            get => m_Sprite;
+            set
+            {
+                m_Sprite = value;
+                if (m_DrawMode == SpriteDrawMode.Simple && value != null) m_Size = value.rect.size / value.pixelsPerUnit;
+            }
+        }
+
+        public Color color { get => m_Color; set => m_Color = value; }
+        public bool flipX { get => m_FlipX; set => m_FlipX = value; }
+        public bool flipY { get => m_FlipY; set => m_FlipY = value; }
+        public SpriteDrawMode drawMode { get => m_DrawMode; set => m_DrawMode = value; }
+        public Vector2 size { get => m_Size; set => m_Size = value; }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public sealed class MeshFilter : Component
+    {
+        private static readonly ConditionalWeakTable<Mesh, MeshFilter> s_MeshOwners = new ConditionalWeakTable<Mesh, MeshFilter>();
+
+        [SerializeField] private Mesh m_Mesh;
+
+        public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
+
+        /// <summary>As in Unity, the first read gives this filter its own copy of the shared mesh.</summary>
+        public Mesh mesh
+        {
+            get
+            {
+                if (m_Mesh == null) return null;
+                if (s_MeshOwners.TryGetValue(m_Mesh, out var owner) && ReferenceEquals(owner, this)) return m_Mesh;
+                var instance = new Mesh(m_Mesh);
+                s_MeshOwners.Add(instance, this);
+                m_Mesh = instance;
+                return instance;
+            }
+            set => m_Mesh = value;
+        }
+    }
+
+    public sealed class Mesh : Object
+    {
+        [SerializeField] private Vector3[] m_Vertices = new Vector3[0];
+        [SerializeField] private Color[] m_Colors = new Color[0];
+
+        public Mesh() { name = ""; }
+
+        internal Mesh(Mesh source)
+        {
+            name = source.name + " Instance";
+            m_Vertices = (Vector3[])source.m_Vertices.Clone();
+            m_Colors = (Color[])source.m_Colors.Clone();
+        }
+
+        public int vertexCount => m_Vertices.Length;
+
+        public Vector3[] vertices
+        {
+            get => (Vector3[])m_Vertices.Clone();
+            set => m_Vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0];
+        }
+
+        public Color[] colors
+        {
+            get => (Color[])m_Colors.Clone();
+            set
+            {
+                var colors = value ?? new Color[0];
+                if (colors.Length != 0 && colors.Length != m_Vertices.Length)
+                {
+                    Debug.LogError("Mesh.colors is out of bounds. The supplied array needs to be the same size as the Mesh.vertices array.");
+                    return;
+                }
+                m_Colors = (Color[])colors.Clone();
+            }
+        }
+
+        public void Clear()
+        {
+            m_Vertices = new Vector3[0];
+            m_Colors = new Color[0];
+        }
+    }
+
+    public enum GradientMode { Blend = 0, Fixed = 1 }
+
+    [Serializable]
+    public struct GradientColorKey
+    {
+        public Color color;
+        public float time;
+
+        public GradientColorKey(Color col, float time)
+        {
+            color = col;
+            this.time = time;
+        }
+    }
+
+    [Serializable]
+    public struct GradientAlphaKey
+    {
+        public float alpha;
+        public float time;
+
+        public GradientAlphaKey(float alpha, float time)
+        {
+            this.alpha = alpha;
+            this.time = time;
+        }
+    }
+
+    [Serializable]
+    public class Gradient
+    {
+        [SerializeField] private GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
+        [SerializeField] private GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
+
+        public GradientMode mode { get; set; } = GradientMode.Blend;
+
+        public GradientColorKey[] colorKeys
+        {
+            get => (GradientColorKey[])m_ColorKeys.Clone();
+            set => m_ColorKeys = Sorted(value, k => k.time);
+        }
+
+        public GradientAlphaKey[] alphaKeys
+        {
+            get => (GradientAlphaKey[])m_AlphaKeys.Clone();
+            set => m_AlphaKeys = Sorted(value, k => k.time);
+        }
+
+        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
+        {
+            this.colorKeys = colorKeys;
+            this.alphaKeys = alphaKeys;
+        }
+
+        public Color Evaluate(float time)
+        {
+            var c = EvaluateKeys(m_ColorKeys, time, k => k.time, k => k.color, Color.Lerp, Color.white);
+            c.a = EvaluateKeys(m_AlphaKeys, time, k => k.time, k => k.alpha, Mathf.Lerp, 1f);
+            return c;
+        }
+
+        private TValue EvaluateKeys<TKey, TValue>(TKey[] keys, float time, Func<TKey, float> timeOf, Func<TKey, TValue> valueOf, Func<TValue, TValue, float, TValue> lerp, TValue fallback)
+        {
+            if (keys == null || keys.Length == 0) return fallback;
+            if (time <= timeOf(keys[0])) return valueOf(keys[0]);
+            for (int i = 1; i < keys.Length; i++)
+            {
+                if (time > timeOf(keys[i])) continue;
+                if (mode == GradientMode.Fixed) return valueOf(keys[i]);
+                float span = timeOf(keys[i]) - timeOf(keys[i - 1]);
+                float t = span > 0f ? (time - timeOf(keys[i - 1])) / span : 1f;
+                return lerp(valueOf(keys[i - 1]), valueOf(keys[i]), t);
+            }
+            return valueOf(keys[keys.Length - 1]);
+        }
+
+        private static T[] Sorted<T>(T[] keys, Func<T, float> timeOf)
+        {
+            var copy = keys != null ? (T[])keys.Clone() : new T[0];
+            Array.Sort(copy, (a, b) => timeOf(a).CompareTo(timeOf(b)));
+            return copy;
+        }
+    }
+
+    public sealed class LineRenderer : Renderer
+    {
+        [SerializeField] private List<Vector3> m_Positions = new List<Vector3>();
+        [SerializeField] private Gradient m_ColorGradient = new Gradient();
+        [SerializeField] private float m_StartWidth = 1f;
+        [SerializeField] private float m_EndWidth = 1f;
+        [SerializeField] private bool m_UseWorldSpace = true;
+
+        public int positionCount
+        {
+            get => m_Positions.Count;
+            set
+            {
+                value = Math.Max(0, value);
+                while (m_Positions.Count > value) m_Positions.RemoveAt(m_Positions.Count - 1);
+                while (m_Positions.Count < value) m_Positions.Add(Vector3.zero);
+            }
+        }
+
+        public void SetPosition(int index, Vector3 position)
+        {
+            if (index < 0 || index >= m_Positions.Count) { Debug.LogError("LineRenderer.SetPosition index out of bounds!"); return; }
+            m_Positions[index] = position;
+        }
+
+        public Vector3 GetPosition(int index)
+        {
+            if (index < 0 || index >= m_Positions.Count) { Debug.LogError("LineRenderer.GetPosition index out of bounds!"); return Vector3.zero; }
+            return m_Positions[index];
+        }
+
+        public void SetPositions(Vector3[] positions)
+        {
+            for (int i = 0; i < positions.Length && i < m_Positions.Count; i++) m_Positions[i] = positions[i];
+        }
+
+        public int GetPositions(Vector3[] positions)
+        {
+            int n = Math.Min(positions.Length, m_Positions.Count);
+            for (int i = 0; i < n; i++) positions[i] = m_Positions[i];
+            return n;
+        }
+
+        public bool useWorldSpace { get => m_UseWorldSpace; set => m_UseWorldSpace = value; }
+        public float startWidth { get => m_StartWidth; set => m_StartWidth = value; }
+        public float endWidth { get => m_EndWidth; set => m_EndWidth = value; }
+        public Gradient colorGradient { get => GradientCopy.Of(m_ColorGradient); set => m_ColorGradient = GradientCopy.Of(value); }
+        public Color startColor { get => m_ColorGradient.Evaluate(0f); set => m_ColorGradient = GradientCopy.WithEnd(m_ColorGradient, value, true); }
+        public Color endColor { get => m_ColorGradient.Evaluate(1f); set => m_ColorGradient = GradientCopy.WithEnd(m_ColorGradient, value, false); }
+    }
+
+    /// <summary>A trail samples its object's position whenever it is read while emitting, and forgets points older than time.</summary>
+    public sealed class TrailRenderer : Renderer
+    {
+        [SerializeField] private float m_Time = 5f;
+        [SerializeField] private bool m_Emitting = true;
+        [SerializeField] private Gradient m_ColorGradient = new Gradient();
+        [SerializeField] private float m_StartWidth = 1f;
+        [SerializeField] private float m_EndWidth = 1f;
+        [SerializeField] private float m_WidthMultiplier = 1f;
+
+        private readonly List<Vector3> m_Points = new List<Vector3>();
+        private readonly List<float> m_PointTimes = new List<float>();
+
+        public float time { get => m_Time; set => m_Time = value; }
+        public bool emitting { get => m_Emitting; set => m_Emitting = value; }
+        public float startWidth { get => m_StartWidth; set => m_StartWidth = value; }
+        public float endWidth { get => m_EndWidth; set => m_EndWidth = value; }
+        public float widthMultiplier { get => m_WidthMultiplier; set => m_WidthMultiplier = value; }
+        public Gradient colorGradient { get => GradientCopy.Of(m_ColorGradient); set => m_ColorGradient = GradientCopy.Of(value); }
+        public Color startColor { get => m_ColorGradient.Evaluate(0f); set => m_ColorGradient = GradientCopy.WithEnd(m_ColorGradient, value, true); }
+        public Color endColor { get => m_ColorGradient.Evaluate(1f); set => m_ColorGradient = GradientCopy.WithEnd(m_ColorGradient, value, false); }
+
+        public int positionCount
+        {
+            get
+            {
+                Record();
+                return m_Points.Count;
+            }
+        }
+
+        public Vector3 GetPosition(int index)
+        {
+            Record();
+            return m_Points[index];
+        }
+
+        public void Clear()
+        {
+            m_Points.Clear();
+            m_PointTimes.Clear();
+        }
+
+        private void Record()
+        {
+            float now = Time.time;
+            while (m_PointTimes.Count > 0 && now - m_PointTimes[0] > m_Time)
+            {
+                m_PointTimes.RemoveAt(0);
+                m_Points.RemoveAt(0);
+            }
+            if (!m_Emitting || !enabled || !gameObject.activeInHierarchy) return;
+            var position = transform.position;
+            if (m_Points.Count > 0 && m_PointTimes[m_PointTimes.Count - 1] == now)
+            {
+                m_Points[m_Points.Count - 1] = position;
+                return;
+            }
+            if (m_Points.Count == 0 || m_Points[m_Points.Count - 1] != position)
+            {
+                m_Points.Add(position);
+                m_PointTimes.Add(now);
+            }
+        }
+    }
+
+    internal static class GradientCopy
+    {
+        internal static Gradient Of(Gradient source)
+        {
+            var copy = new Gradient();
+            if (source != null)
+            {
+                copy.mode = source.mode;
+                copy.SetKeys(source.colorKeys, source.alphaKeys);
+            }
+            return copy;
+        }
+
+        internal static Gradient WithEnd(Gradient source, Color color, bool start)
+        {
+            var startColor = start ? color : source.Evaluate(0f);
+            var endColor = start ? source.Evaluate(1f) : color;
+            var gradient = new Gradient { mode = source.mode };
+            gradient.SetKeys(
+                new[] { new GradientColorKey(startColor, 0f), new GradientColorKey(endColor, 1f) },
+                new[] { new GradientAlphaKey(startColor.a, 0f), new GradientAlphaKey(endColor.a, 1f) });
+            return gradient;
+        }
+    }
+}
