@@ -50,6 +50,7 @@ namespace UnityEngine
             SceneManager.Reset();
             Physics2D.Reset();
             Input.Reset();
+            PlayerPrefs.Reload();
         }
 
         public static void Step(float dt)

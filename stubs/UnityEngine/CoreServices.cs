@@ -70,6 +70,7 @@ namespace UnityEngine
         public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
 
+        internal static void Reload() => values = null;
         private static void Set(string key, object value) { Values[key] = value; Save(); }
 
         public static void Save()
