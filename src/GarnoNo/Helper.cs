@@ -72,8 +72,7 @@ namespace GarnoNo
 
         /// <summary>
         /// Weighted pick that returns -1 for null or empty input. With weights {3,1}, r is drawn
-        /// from 0..4 because the int Range upper bound is exclusive: r 0–3 picks index 0 and r 4
-        /// picks index 1.
+        /// from 1..4: r 1–3 picks index 0 and r 4 picks index 1, so a weight of 0 is never picked.
         /// </summary>
         public static int GetPriorityRandomIndex(params int[] args)
         {
@@ -81,7 +80,7 @@ namespace GarnoNo
             if (args != null && args.Length > 0)
             {
                 int sum = Sum(args);
-                int currentSum = 0, r = UnityEngine.Random.Range(0, sum + 1);
+                int currentSum = 0, r = UnityEngine.Random.Range(1, sum + 1);
                 for (int i = 0; i < args.Length; i++)
                 {
                     currentSum += args[i];

@@ -94,9 +94,7 @@ namespace GarnoNo
 
         public static float DistanceToLine(this Vector3 v, Vector3 origin, Vector3 direction)
         {
-            // This equals the true distance only when direction is a unit vector. Otherwise it is
-            // scaled by the direction's length.
-            return Vector3.Cross(direction, (v - origin)).magnitude;
+            return Vector3.Cross(direction.normalized, (v - origin)).magnitude;
         }
 
         public static float DistanceToLine(this Vector3 v, Ray ray)
@@ -291,8 +289,6 @@ namespace GarnoNo
             // next recursive share. For example, 100 over 4 gives a first share of 25 ± 12.
             ret[0] += UnityEngine.Random.Range(-half, half + 1);
             val -= ret[0];
-            // Because the remainder can go below the share count, the last shares can grow and the
-            // sum is then not preserved.
             return AddRange(ret, val.Distribute(distAmount - 1));
         }
 

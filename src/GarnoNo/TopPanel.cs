@@ -130,8 +130,7 @@ namespace GarnoNo
         public void UpdateHighscoreUI()
         {
             int highNum = (int)MonoSingleton<RGUserDataManager>.Instance.HighScore;
-            // Divides by the target only, leaving out startPoint, unlike the current bar.
-            float val = Mathf.Min((highNum) * 1.0f / destinationPoint, 1);
+            float val = Mathf.Min((highNum - startPoint) * 1.0f / (destinationPoint - startPoint), 1);
             float newWidth = barWidth * val;
             highscoreBg.anchoredPosition = new Vector2(newWidth - barWidth * 0.5f, highscoreBg.anchoredPosition.y);
             // The text sits 15 units right of the marker.

@@ -84,6 +84,27 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>As Unity's serializer does for a new component: empty strings, lists, arrays and serializable objects instead of null.</summary>
+        internal static void FillDefaults(object target, int depth = 0)
+        {
+            if (target.GetType().Assembly == StubAssembly || depth > 4) return;
+            foreach (var f in Fields(target.GetType()))
+            {
+                if (!Serialized(f, false) || f.GetValue(target) != null) continue;
+                var t = f.FieldType;
+                object value = null;
+                if (t == typeof(string)) value = "";
+                else if (t.IsArray) value = Array.CreateInstance(t.GetElementType(), 0);
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(t);
+                else if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && IsSerializableClass(t) && t.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    value = Activator.CreateInstance(t);
+                    FillDefaults(value, depth + 1);
+                }
+                if (value != null) f.SetValue(target, value);
+            }
+        }
+
         private static FieldInfo[] Fields(Type type)
         {
             if (fieldCache.TryGetValue(type, out var f)) return f;

@@ -139,13 +139,13 @@ namespace UnityEngine
         {
             if (go.IsAsset) return;
             if (deferDepth > 0 && nowActive) { if (!deferred.Contains(go)) deferred.Add(go); }
-            Walk(go.transform, nowActive);
+            Walk(go.transform, nowActive, true);
         }
 
-        private static void Walk(Transform t, bool nowActive)
+        private static void Walk(Transform t, bool nowActive, bool root = false)
         {
             var go = t.gameObject;
-            if (!go.activeSelf) return;
+            if (!root && !go.activeSelf) return;
             foreach (var c in go.components.ToArray())
             {
                 if (c is not Behaviour b || c.destroyed) continue;
@@ -184,7 +184,7 @@ namespace UnityEngine
             if (ReferenceEquals(obj, null) || obj.destroyed) return;
             if (obj is GameObject go)
             {
-                if (go.activeInHierarchy && !go.IsAsset) Walk(go.transform, false);
+                if (go.activeInHierarchy && !go.IsAsset) Walk(go.transform, false, true);
                 go.transform.SetParentSilently(null);
                 Release(go);
             }

@@ -113,6 +113,7 @@ namespace UnityEngine
         {
             if (type == typeof(RectTransform)) return transform as RectTransform ?? transform.ReplaceWithRect();
             var c = AddComponentInternal(type);
+            Cloner.FillDefaults(c);
             Engine.ComponentAdded(c);
             return c;
         }
@@ -293,6 +294,7 @@ namespace UnityEngine
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = "";
+            Cloner.FillDefaults(so);
             Engine.CallByName(so, "Awake", null, false);
             Engine.CallByName(so, "OnEnable", null, false);
             return so;
