@@ -355,7 +355,7 @@ public class Car : RGMonoBehaviour
     private void CorrectTowardRoad(float deltaTime)
     {
         float correction = Mathf.Clamp01(GameManager.Instance.GameSettings.LevelUpTransitionCorrectionSpeed * deltaTime);
-        Transform road = transitionRoad.transform;
+        Transform road = MonoSingleton<RoadFactory>.Instance.LastEnteredRoad.transform;
 
         float angle = Mathf.LerpAngle(HeadingAngle(transform.up), HeadingAngle(road.up), correction);
         transform.rotation = Quaternion.Euler(0f, 0f, angle);

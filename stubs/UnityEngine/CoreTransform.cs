@@ -57,9 +57,11 @@ namespace UnityEngine
         }
         public Quaternion rotation
         {
-            get => parentValue == null ? localRotation : parentValue.rotation * localRotation;
-            set => localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value;
+            get => parentValue == null ? localRotation : parentValue.rotation * Mirror(parentValue.lossyScale, localRotation);
+            set => localRotation = parentValue == null ? value : Mirror(parentValue.lossyScale, Quaternion.Inverse(parentValue.rotation) * value);
         }
+        private static Quaternion Mirror(Vector3 s, Quaternion q) =>
+            new Quaternion(q.x * Mathf.Sign(s.y * s.z), q.y * Mathf.Sign(s.z * s.x), q.z * Mathf.Sign(s.x * s.y), q.w);
         public Vector3 lossyScale
         {
             get
