@@ -47,6 +47,7 @@ namespace Host
             var http = typeof(BaseService).Assembly.GetType("HTTPControllerScript", true);
             http.GetField("urlRequest").SetValue(null, null);
             http.GetMethod("SetUrl").Invoke(null, null);
+            BeginScenceController.isViewedAds = false;
             if (!string.IsNullOrEmpty(serverUrl)) http.GetField("urlRequest").SetValue(null, serverUrl.TrimEnd('/'));
 
             new Scenes().Register();
@@ -168,6 +169,7 @@ namespace Host
             var user = CarUserDataManager.Instance;
             var game = MonoSingleton<GameManager>.Instance;
             if (user != null) Print($"  currency {user.Currency}  best {user.HighScore}");
+            Print($"  music {SoundController.isMusic}  sound {SoundController.isSound}  playing {string.Join(", ", UnityEngine.Object.FindObjectsOfType<SoundObject>().Select(o => o.Clip.name))}");
             if (game == null) return;
             Print($"  score {game.Score}  started {game.IsStarted}  finished {game.IsFinished}  fever {game.IsFeverMode}");
             var car = UnityEngine.Object.FindObjectOfType<Car>();
@@ -175,6 +177,7 @@ namespace Host
             if (car == null || factory == null) return;
             var p = car.transform.position;
             Print($"  car at ({p.x:F2}, {p.y:F2}) heading {car.transform.eulerAngles.z:F0}  roped {car.HasActiveRopeConnection}");
+            foreach (var line in Scenes.PlayState(game, car, factory)) Print(line);
             foreach (var road in UnityEngine.Object.FindObjectsOfType<RoadObject>().OrderBy(r => (r.transform.position - p).sqrMagnitude).Take(5))
             {
                 var s = road.transform.position; var e = road.GetEndPoint().position;
@@ -190,10 +193,13 @@ namespace Host
             {
                 case Selectable s: return $"[{s.name}{(s.IsInteractable() ? "" : " off")}]";
                 case TMP_Text t when t.enabled && t.text.Length > 0 && !(t.transform.parent != null && t.transform.parent.GetComponent<Selectable>() != null): return $"\"{t.text}\"";
-                case Text t when t.enabled && t.text.Length > 0: return $"\"{t.text}\"";
+                case Text t when t.enabled && t.text.Length > 0: return $"\"{t.text}\"" + (t.color == Color.white ? "" : Hex(t.color));
+                case Image i when i.fillAmount < 1f: return $"{i.name} {i.fillAmount * 100f:F0}%";
                 default: return null;
             }
         }
+
+        private static string Hex(Color32 c) => $"#{c.r:X2}{c.g:X2}{c.b:X2}";
 
         private void Print(string line) => (capture ?? output).WriteLine(line);
 

@@ -77,6 +77,7 @@ namespace Host
 
         private void BuildManagers()
         {
+            BuildMenuAssets();
             var loading = Go("LoadingManager").AddComponent<CarLoadingManager>();
             loading.InitialScene = Game;
             loading.PermanentScenes = new List<string>();
@@ -176,6 +177,7 @@ namespace Host
             Set(start, "cameraFollow", follow);
 
             BuildGameUi(gameManager, car, camera);
+            BuildPlayParts(gameManager, factory);
         }
 
         private Car BuildCar()
@@ -283,7 +285,9 @@ namespace Host
                 MenuButton("ReviewButton", buttons, buttons.OnReviewButtonTap)
             });
             Set(buttons, "currency", currency);
+            Set(buttons, "leaderBoardPopupTemplate", leaderboardPopup);
             Set(startMenu, "menuButton", buttons);
+            BuildMenus(startMenu, buttons);
 
             Set(gameManager, "car", car);
             Set(gameManager, "cameraZoom", camera.GetComponent<LevelChangerUIHandler>());
@@ -355,6 +359,8 @@ namespace Host
             Pool(flowRuby.AddComponent<Ruby>());
 
             dailyRewardsPopup = BuildDailyRewardsPopup();
+            BuildRubyAnimation();
+            leaderboardPopup = BuildLeaderboardPopup();
         }
 
         private DailyRewardsPopup BuildDailyRewardsPopup()
@@ -549,6 +555,7 @@ namespace Host
         {
             var button = go.AddComponent<Button>();
             button.targetGraphic = go.AddComponent<Image>();
+            go.AddComponent<ButtonPressSoundHandler>();
             button.onClick.AddListener(onClick);
             return button;
         }

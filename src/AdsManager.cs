@@ -11,10 +11,7 @@ public class AdsManager : MonoSingleton<AdsManager>
     [SerializeField]
     private float interstitialGameplaySeconds = 30f;
 
-    /// <summary>
-    /// Static, so the count carries over scene reloads for the whole app session.
-    /// </summary>
-    private static float gameplaySinceInterstitial;
+    private float gameplaySinceInterstitial;
     private float gameplayStartTime;
     private bool isGameplayTimerRunning;
 

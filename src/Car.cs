@@ -62,12 +62,6 @@ public class Car : RGMonoBehaviour
     [SerializeField]
     private float minRopeRadius = 0.5f;
 
-    /// <summary>
-    /// Distance along the straight from its start at which a revived car is placed.
-    /// </summary>
-    [SerializeField]
-    private float reviveOffset = 1f;
-
     [SerializeField]
     private string wallTag = "Wall";
 
@@ -480,7 +474,8 @@ public class Car : RGMonoBehaviour
         if (road != null)
         {
             transform.rotation = road.transform.rotation;
-            transform.position = road.transform.position + road.transform.up * reviveOffset;
+            // At the straight's start the car meets its enter trigger, so the pin moves on from the crashed turn.
+            transform.position = road.transform.position;
             ChangeSortingLayer(road.GetSortingLayerName());
         }
 

@@ -320,7 +320,7 @@ public class GameManager : MonoSingleton<GameManager>
         // Fractional seconds are dropped on each save: 42.9 s adds 42.
         CarUserDataManager.Instance.GameplayTime += (int)gameplayTimer;
 
-        if (CarUserDataManager.Instance.GameplayTime >= GameSettings.PlayerTargetSeconds)
+        if (isCountingGameplayTime && CarUserDataManager.Instance.GameplayTime >= GameSettings.PlayerTargetSeconds)
         {
             FirePlayerTargetEvent();
             isCountingGameplayTime = false;

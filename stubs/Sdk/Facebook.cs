@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK (Facebook.Unity.FB): plain, Init completes at once and app activations are counted.
+// Stand-in for the Facebook SDK (Facebook.Unity.FB): plain, Init completes at once and app activations are counted; both are logged.
 namespace Facebook.Unity
 {
     public delegate void InitDelegate();
@@ -24,6 +24,7 @@ namespace Facebook.Unity
         {
             if (IsInitialized) UnityEngine.Debug.LogWarning("FB.Init() has already been called");
             IsInitialized = true;
+            UnityEngine.Debug.Log("Facebook: initialised");
             onInitComplete?.Invoke();
         }
 
@@ -35,6 +36,7 @@ namespace Facebook.Unity
                 return;
             }
             ActivationCount++;
+            UnityEngine.Debug.Log("Facebook: app activated");
         }
     }
 }

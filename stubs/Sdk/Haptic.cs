@@ -1,4 +1,4 @@
-// Stand-in for the iOS haptic engine plug-in (GarnoNo.Haptic.iOSHapticFeedback): a plain device that records each feedback type triggered.
+// Stand-in for the iOS haptic engine plug-in (GarnoNo.Haptic.iOSHapticFeedback): a plain device that records each feedback type triggered and logs it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -48,6 +48,7 @@ namespace GarnoNo.Haptic
         public void Trigger(iOSFeedbackType feedbackType)
         {
             m_Triggered.Add(feedbackType);
+            Debug.Log("haptic: " + feedbackType);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the ironSource SDK (IronSource.Agent, IronSourceEvents and their types): plain, ads load and show at once and report through IronSourceEvents on the next frame; Mode makes it have none, fail or be skipped.
+// Stand-in for the ironSource SDK (IronSource.Agent, IronSourceEvents and their types): plain, ads load and show at once and report through IronSourceEvents on the next frame; Mode makes it have none, fail or be skipped; what it readies, shows and hides is logged.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -81,6 +81,7 @@ public class IronSource
         AdCallbacks.Post(() =>
         {
             m_InterstitialReady = true;
+            Debug.Log("ironSource: interstitial ready");
             IronSourceEvents.RaiseInterstitialAdReady();
         });
     }
@@ -94,6 +95,7 @@ public class IronSource
         }
         m_InterstitialReady = false;
         InterstitialsShown++;
+        Debug.Log("ironSource: interstitial shown");
         AdCallbacks.Post(IronSourceEvents.RaiseInterstitialAdOpened);
         AdCallbacks.Post(IronSourceEvents.RaiseInterstitialAdShowSucceeded);
         AdCallbacks.Post(IronSourceEvents.RaiseInterstitialAdClosed);
@@ -109,11 +111,13 @@ public class IronSource
     {
         if (!isRewardedVideoAvailable() || Mode == AdAvailability.ShowFails)
         {
+            Debug.Log("ironSource: rewarded video failed to show");
             AdCallbacks.Post(() => IronSourceEvents.RaiseRewardedVideoAdShowFailed(new IronSourceError(509, "No rewarded video to show")));
             return;
         }
         RewardedVideosShown++;
         bool watched = Mode != AdAvailability.Skipped;
+        Debug.Log("ironSource: rewarded video " + (watched ? "watched" : "skipped"));
         AdCallbacks.Post(IronSourceEvents.RaiseRewardedVideoAdOpened);
         AdCallbacks.Post(IronSourceEvents.RaiseRewardedVideoAdStarted);
         if (watched)
@@ -136,6 +140,7 @@ public class IronSource
         {
             m_BannerLoaded = true;
             IsBannerDisplayed = true;
+            Debug.Log("ironSource: banner shown");
             IronSourceEvents.RaiseBannerAdLoaded();
         });
     }
@@ -147,6 +152,7 @@ public class IronSource
 
     public void hideBanner()
     {
+        if (IsBannerDisplayed) Debug.Log("ironSource: banner hidden");
         IsBannerDisplayed = false;
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity Purchasing (UnityEngine.Purchasing and .Extension): plain, initialises with the configured products and answers unpaid; a purchase goes through only when a test approved it first (StoreStandIn).
+// Stand-in for Unity Purchasing (UnityEngine.Purchasing and .Extension): plain, initialises with the configured products and answers unpaid; a purchase goes through only when a test approved it first (StoreStandIn); each answer is logged.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -260,9 +260,11 @@ namespace UnityEngine.Purchasing
             }
             if (!StoreStandIn.TakeApproval(product.definition.id))
             {
+                Debug.Log("store: " + product.definition.id + " unpaid");
                 m_Listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                 return;
             }
+            Debug.Log("store: " + product.definition.id + " paid");
             product.transactionID = "GPA." + Guid.NewGuid().ToString("N");
             product.receipt = GooglePlayReceipt(product);
             m_Listener.ProcessPurchase(new PurchaseEventArgs(product));

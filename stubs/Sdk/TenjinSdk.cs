@@ -1,4 +1,4 @@
-// Stand-in for the Tenjin SDK's BaseTenjin and AndroidTenjin (the static Tenjin is the game's own, in src/): plain, connections and sent events are recorded.
+// Stand-in for the Tenjin SDK's BaseTenjin and AndroidTenjin (the static Tenjin is the game's own, in src/): plain, connections and sent events are recorded and logged.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -31,6 +31,7 @@ public abstract class BaseTenjin : MonoBehaviour
             return;
         }
         ConnectCount++;
+        Debug.Log("Tenjin: connected");
     }
 
     public void SendEvent(string eventName)
@@ -41,6 +42,7 @@ public abstract class BaseTenjin : MonoBehaviour
             return;
         }
         m_SentEvents.Add(eventName);
+        Debug.Log("Tenjin: event " + eventName + " sent");
     }
 }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements): plain, an ad is ready once initialised and a shown one reports its result on the next frame; Mode makes it have none, fail or be skipped.
+// Stand-in for Unity Ads (UnityEngine.Advertisements): plain, an ad is ready once initialised and a shown one reports its result on the next frame; Mode makes it have none, fail or be skipped; each result is logged.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -61,6 +61,7 @@ namespace UnityEngine.Advertisements
                 AdsShown++;
                 result = Mode == AdAvailability.Skipped ? ShowResult.Skipped : ShowResult.Finished;
             }
+            Debug.Log("Unity Ads: rewarded video " + result);
             Action<ShowResult> callback = options?.resultCallback;
             if (callback != null) AdCallbacks.Post(() => callback(result));
         }

@@ -187,6 +187,13 @@ namespace UnityEngine
                 var part = p;
                 if (p.Target != null && map.TryGetValue(p.Target, out var target))
                     part = Delegate.CreateDelegate(p.GetType(), target, p.Method);
+                else if (p.Target != null && p.Target.GetType().IsDefined(typeof(CompilerGeneratedAttribute)))
+                {
+                    // A listener with an argument (a closure over objects in the tree) calls into the copy, as a persistent call would.
+                    var closure = RuntimeHelpers.GetUninitializedObject(p.Target.GetType());
+                    foreach (var f in Fields(closure.GetType())) f.SetValue(closure, CopyValue(f.GetValue(p.Target), map, true, 1));
+                    part = Delegate.CreateDelegate(p.GetType(), closure, p.Method);
+                }
                 result = Delegate.Combine(result, part);
             }
             return result;
