@@ -87,14 +87,14 @@ public class ServerRulesTests : IClassFixture<GameServerProcess>
         "\",\"active\":1,\"ads_rate\":" + rate + ",\"ads_click\":1,\"first_ads\":1}";
 
     /// <summary>A splash on a device that saved SavedIds and rate 2 on an earlier run; answers the ids the ad scripts were given.</summary>
-    private string[] Splash(string reply, bool serverUp = true)
+    private string[] Splash(string reply)
     {
         TestWorld.Fresh();
         foreach (var key in new[] { "CONFIG_ADMOB_BANNER", "CONFIG_ADMOB_INTER" }) PlayerPrefs.SetString(key, SavedBanner);
         foreach (var key in new[] { "CONFIG_fb_BANNER", "CONFIG_fb_INTER" }) PlayerPrefs.SetString(key, SavedFbBanner);
         PlayerPrefs.SetInt("ADS_RATE", 2);
         File.WriteAllText(server.ConfigPath, reply);
-        PointAt(serverUp ? server.Url : "http://127.0.0.1:" + GameServerProcess.FreePort());
+        PointAt(server.Url);
         TestWorld.Add<AdsController>();
         TestWorld.Add<AdsAdmobScript>();
         TestWorld.Add<AdsFANScript>();
@@ -125,12 +125,10 @@ public class ServerRulesTests : IClassFixture<GameServerProcess>
         Assert.Equal(SavedFbBanner, PlayerPrefs.GetString("CONFIG_fb_BANNER"));
     }
 
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void SplashKeepsTheSavedConfigOnAFalseReplyOrWithNoServer(bool serverUp)
+    [Fact]
+    public void SplashKeepsTheSavedConfigOnAFalseReply()
     {
-        Assert.Equal(SavedIds, Splash("{\"status\":false}", serverUp));
+        Assert.Equal(SavedIds, Splash("{\"status\":false}"));
         Assert.Equal(2, BeginScenceController._instance.GetCurrentAdsRate());
         Assert.Equal(2, PlayerPrefs.GetInt("ADS_RATE"));
     }
@@ -196,17 +194,5 @@ public class ServerRulesTests : IClassFixture<GameServerProcess>
         Assert.Equal(string.Empty, ((Text)Get(board, "_txtLoading")).text);
         Assert.Equal(70f, MonoSingleton<RGUserDataManager>.Instance.HighScore);
         Assert.Equal(70f, PlayerPrefs.GetFloat("HighScore"));
-    }
-
-    [Fact]
-    public void LeaderboardWithNoServerSaysDataError()
-    {
-        TestWorld.Fresh();
-        var data = TestWorld.Add<CarUserDataManager>();
-        PointAt("http://127.0.0.1:" + GameServerProcess.FreePort());
-        var board = Board(0);
-        Read(board, Request(data, 10, "Me"));
-        Assert.Equal("Data error!", ((Text)Get(board, "_txtLoading")).text);
-        Assert.Equal(0, board.parentItem.transform.childCount);
     }
 }

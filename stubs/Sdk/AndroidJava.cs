@@ -14,9 +14,6 @@ namespace UnityEngine
             m_ClassName = className;
         }
 
-        /// <summary>Not Unity API: "Class.member" for each static call and field read, in order.</summary>
-        public static IReadOnlyList<string> StandInCallLog => s_CallLog;
-
         internal static void ResetStandIn() => s_CallLog.Clear();
 
         public void CallStatic(string methodName, params object[] args)

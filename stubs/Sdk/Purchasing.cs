@@ -212,9 +212,6 @@ namespace UnityEngine.Purchasing
         private static readonly Dictionary<string, int> s_Approvals = new Dictionary<string, int>();
         private static readonly List<string> s_Purchased = new List<string>();
 
-        /// <summary>The product ids whose purchase went through, in order.</summary>
-        public static IReadOnlyList<string> Purchased => s_Purchased;
-
         public static void ApprovePurchase(string productId)
         {
             s_Approvals.TryGetValue(productId, out int count);

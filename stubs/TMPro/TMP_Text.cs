@@ -10,8 +10,6 @@ namespace TMPro
     public abstract class TMP_Text : MaskableGraphic
     {
         [TextArea(5, 10)] [SerializeField] protected string m_text = string.Empty;
-        [SerializeField] protected float m_fontSize = 36f;
-        [SerializeField] protected bool m_enableAutoSizing;
 
         public virtual string text
         {
@@ -25,34 +23,7 @@ namespace TMPro
             }
         }
 
-        public float fontSize
-        {
-            get => m_fontSize;
-            set
-            {
-                if (m_fontSize == value) return;
-                m_fontSize = value;
-                SetVerticesDirty();
-                SetLayoutDirty();
-            }
-        }
-
-        public bool enableAutoSizing { get => m_enableAutoSizing; set => m_enableAutoSizing = value; }
-
-        public float alpha
-        {
-            get => color.a;
-            set
-            {
-                var c = color;
-                c.a = value;
-                color = c;
-            }
-        }
-
         public void SetText(string sourceText) => text = sourceText;
-
-        public void SetText(string sourceText, bool syncTextInputBox) => text = sourceText;
 
         protected override void OnPopulateMesh(VertexHelper vh)
         {
@@ -74,10 +45,6 @@ namespace TMPro
                 return r != null ? r : gameObject.AddComponent<MeshRenderer>();
             }
         }
-
-        public int sortingLayerID { get => renderer.sortingLayerID; set => renderer.sortingLayerID = value; }
-
-        public int sortingOrder { get => renderer.sortingOrder; set => renderer.sortingOrder = value; }
     }
 
     public class TMP_InputField : Selectable, ISubmitHandler
@@ -98,30 +65,11 @@ namespace TMPro
 
         private bool m_HasFocus;
 
-        public TMP_Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
-        public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; UpdateLabel(); } }
-        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
-        public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public bool isFocused => m_HasFocus;
-
-        public int characterLimit
-        {
-            get => m_CharacterLimit;
-            set
-            {
-                m_CharacterLimit = Math.Max(0, value);
-                if (m_CharacterLimit > 0 && m_Text.Length > m_CharacterLimit) SetText(m_Text, true);
-            }
-        }
-
         public string text
         {
             get => m_Text;
             set => SetText(value, true);
         }
-
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
 
         protected void SetText(string value, bool sendCallback)
         {

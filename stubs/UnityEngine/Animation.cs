@@ -11,20 +11,6 @@ namespace UnityEngine
         internal float m_NormalizedTime;
         internal float m_Length;
         internal float m_Speed;
-        internal bool m_Loop;
-
-        public bool IsName(string name)
-        {
-            int hash = Animator.StringToHash(name);
-            return hash == m_Name || hash == m_Path;
-        }
-
-        public int fullPathHash => m_Path;
-        public int shortNameHash => m_Name;
-        public float normalizedTime => m_NormalizedTime;
-        public float length => m_Length;
-        public float speed => m_Speed;
-        public bool loop => m_Loop;
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -59,8 +45,6 @@ namespace UnityEngine
         private float m_StateTime;
         private bool m_InState;
 
-        public float speed { get => m_Speed; set => m_Speed = value; }
-
         /// <summary>Stand-in only: the name of the state being played (the trigger or state that entered it), null when idle.</summary>
         public string currentStateName => m_InState ? m_CurrentState : null;
 
@@ -74,13 +58,6 @@ namespace UnityEngine
                 foreach (char c in s) hash = (hash ^ c) * 16777619;
                 return hash;
             }
-        }
-
-        public T GetBehaviour<T>() where T : StateMachineBehaviour
-        {
-            foreach (var b in behaviours)
-                if (b is T t) return t;
-            return null;
         }
 
         private Parameter Find(string name, AnimatorControllerParameterType type, bool create)
@@ -99,29 +76,7 @@ namespace UnityEngine
             if (isActiveAndEnabled) ConsumeTrigger(name);
         }
 
-        public void ResetTrigger(string name)
-        {
-            var p = Find(name, AnimatorControllerParameterType.Trigger, false);
-            if (p != null) p.value = 0f;
-        }
-
-        public void SetBool(string name, bool value) => Find(name, AnimatorControllerParameterType.Bool, true).value = value ? 1f : 0f;
-        public bool GetBool(string name) => (Find(name, AnimatorControllerParameterType.Bool, false)?.value ?? 0f) != 0f;
         public void SetInteger(string name, int value) => Find(name, AnimatorControllerParameterType.Int, true).value = value;
-        public int GetInteger(string name) => (int)(Find(name, AnimatorControllerParameterType.Int, false)?.value ?? 0f);
-        public void SetFloat(string name, float value) => Find(name, AnimatorControllerParameterType.Float, true).value = value;
-        public float GetFloat(string name) => Find(name, AnimatorControllerParameterType.Float, false)?.value ?? 0f;
-
-        public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
-        public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
-
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            if (!isActiveAndEnabled) return;
-            EnterState(stateName, float.IsNegativeInfinity(normalizedTime) ? 0f : Mathf.Clamp01(normalizedTime) * stateLength);
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => CurrentStateInfo();
 
         private void ConsumeTrigger(string name)
         {

@@ -10,11 +10,7 @@ namespace UnityEngine.Audio
 
     public class AudioMixerGroup : Object
     {
-        [SerializeField] private AudioMixer m_AudioMixer;
-
         public AudioMixerGroup() { }
-
-        public AudioMixer audioMixer { get => m_AudioMixer; set => m_AudioMixer = value; }
     }
 }
 
@@ -29,9 +25,6 @@ namespace UnityEngine
         private AudioClip() { }
 
         public float length => m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f;
-        public int samples => m_Samples;
-        public int channels => m_Channels;
-        public int frequency => m_Frequency;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
@@ -63,22 +56,9 @@ namespace UnityEngine
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public AudioMixerGroup outputAudioMixerGroup { get => m_OutputAudioMixerGroup; set => m_OutputAudioMixerGroup = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
-        public float pitch { get => m_Pitch; set => m_Pitch = Mathf.Clamp(value, -3f, 3f); }
         public bool loop { get => m_Loop; set => m_Loop = value; }
         public bool mute { get => m_Mute; set => m_Mute = value; }
         public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
-
-        public float time
-        {
-            get
-            {
-                if (m_Clip == null) return 0f;
-                if (m_Paused) return m_PausedPosition;
-                if (!m_Playing) return 0f;
-                float position = (Time.time - m_StartTime) * Mathf.Abs(m_Pitch);
-                return m_Loop && m_Clip.length > 0f ? position % m_Clip.length : Mathf.Min(position, m_Clip.length);
-            }
-        }
 
         public bool isPlaying
         {
@@ -106,8 +86,6 @@ namespace UnityEngine
             m_StartTime = Time.time;
         }
 
-        public void Play(ulong delay) => Play();
-
         public void Stop()
         {
             m_Playing = false;
@@ -127,19 +105,6 @@ namespace UnityEngine
             if (!m_Paused) return;
             m_Paused = false;
             m_StartTime = Time.time - (Mathf.Abs(m_Pitch) > 0f ? m_PausedPosition / Mathf.Abs(m_Pitch) : 0f);
-        }
-
-        public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (clip == null || !isActiveAndEnabled) return;
-            float end = Time.time + (Mathf.Abs(m_Pitch) > 0f ? clip.length / Mathf.Abs(m_Pitch) : clip.length);
-            if (m_OneShotClip == null || Time.time >= m_OneShotEnd || end > m_OneShotEnd)
-            {
-                m_OneShotClip = clip;
-                m_OneShotEnd = end;
-            }
         }
 
         private void OnEnable()

@@ -217,7 +217,6 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat) =>
             invokes.Add(new InvokeEntry { target = target, method = method, time = Time.time + delay, repeat = repeat });
         internal static void CancelInvoke(MonoBehaviour target, string method) => invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour target, string method) => invokes.Any(i => i.target == target && (method == null || i.method == method));
 
         private static void RunInvokes()
         {
@@ -283,7 +282,6 @@ namespace UnityEngine
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         private object waitingOn;
         private float resumeAt;
-        internal string methodName;
         internal IEnumerator Root { get; }
         public bool IsDone { get; private set; }
 
@@ -383,8 +381,6 @@ namespace UnityEngine
     {
         internal Action onDone;
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; onDone?.Invoke(); completed?.Invoke(this); }
     }
@@ -397,9 +393,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => time;
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
         public static int frameCount { get; private set; }
         private static float levelLoadTime;
 
@@ -429,9 +423,7 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get; internal set; }
         public bool isLoaded => handle != 0 && SceneManager.IsLoaded(handle);
         public bool IsValid() => handle != 0;
-        public GameObject[] GetRootGameObjects() => Engine_RootsAll(handle);
         internal static GameObject[] Engine_RootsAll(int h) => Engine.LiveObjects().Where(g => g.transform.parent == null && g.sceneHandle == h).ToArray();
-        internal static Scene FromHandle(int h) => SceneManager.ByHandle(h);
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public override bool Equals(object o) => o is Scene s && s.handle == handle;
@@ -454,25 +446,16 @@ namespace UnityEngine.SceneManagement
         public static void ClearRegisteredScenes() => registered.Clear();
 
         public static int sceneCount => loaded.Count;
-        public static int sceneCountInBuildSettings => registered.Count;
         public static Scene GetActiveScene() => active;
-        public static bool SetActiveScene(Scene scene) { active = scene; return true; }
         public static Scene GetSceneAt(int index) => loaded[index];
         public static Scene GetSceneByName(string name) => loaded.FirstOrDefault(s => s.name == name);
         internal static bool IsLoaded(int handle) => loaded.Any(s => s.handle == handle);
-        internal static Scene ByHandle(int h) => h == Scene.DontDestroyHandle ? new Scene { handle = h, name = "DontDestroyOnLoad", buildIndex = -1 } : loaded.FirstOrDefault(s => s.handle == h);
 
-        public static void LoadScene(string sceneName) => LoadScene(IndexOf(sceneName), LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(IndexOf(sceneName), mode);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Queue(sceneBuildIndex, mode);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => Queue(IndexOf(sceneName), LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Queue(IndexOf(sceneName), mode);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Queue(sceneBuildIndex, mode);
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) => Unload(GetSceneByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => Unload(loaded.FirstOrDefault(s => s.buildIndex == sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => Unload(scene);
 
         private static int IndexOf(string name)
         {

@@ -11,14 +11,10 @@ namespace UnityEngine
     {
         private static readonly string[] names = new string[32];
         static LayerMask() { names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI"; }
-        public int value { get; set; }
         /// <summary>Not Unity API: a project-settings layer name.</summary>
         public static void SetLayerName(int layer, string name) => names[layer] = name;
         public static int NameToLayer(string layerName) => System.Array.IndexOf(names, layerName);
         public static string LayerToName(int layer) => names[layer] ?? "";
-        public static int GetMask(params string[] layerNames) => layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | (1 << l));
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
     }
 
     public class Collider2D : Behaviour
@@ -29,18 +25,6 @@ namespace UnityEngine
         internal virtual IList<Vector2> WorldPoints() => new Vector2[0];
         internal virtual bool Closed => true;
         internal virtual float Radius => 0f;
-        public Bounds bounds
-        {
-            get
-            {
-                var pts = WorldPoints();
-                if (pts.Count == 0) return new Bounds(transform.position, Vector3.zero);
-                var min = new Vector2(pts.Min(p => p.x) - Radius, pts.Min(p => p.y) - Radius);
-                var max = new Vector2(pts.Max(p => p.x) + Radius, pts.Max(p => p.y) + Radius);
-                return new Bounds((Vector3)((min + max) * 0.5f), (Vector3)(max - min));
-            }
-        }
-        public bool OverlapPoint(Vector2 point) => Physics2D.Overlaps(this, point);
         protected Vector2 World(Vector2 local) => (Vector2)transform.TransformPoint((Vector3)(local + offset));
     }
 
@@ -87,15 +71,8 @@ namespace UnityEngine
         public bool freezeRotation { get; set; }
         public RigidbodyType2D bodyType { get; set; }
         public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        public Vector2 position { get => (Vector2)transform.position; set => transform.position = (Vector3)value; }
-        public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0f, 0f, value); }
         public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
         public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force / mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f);
-        public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force) => angularVelocity += torque / mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f);
-        public void MovePosition(Vector2 p) => position = p;
-        public void MoveRotation(float angle) => rotation = angle;
-        public void Sleep() { velocity = Vector2.zero; angularVelocity = 0f; }
-        public void WakeUp() { }
 
         internal void Integrate(float dt)
         {
@@ -116,23 +93,16 @@ namespace UnityEngine
 
     public class AnchoredJoint2D : Joint2D
     {
-        public Vector2 anchor { get; set; }
-        public Vector2 connectedAnchor { get; set; }
     }
 
     public class HingeJoint2D : AnchoredJoint2D
     {
-        public bool useMotor { get; set; }
-        public bool useLimits { get; set; }
     }
 
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public static class Physics2D

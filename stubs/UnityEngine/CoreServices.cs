@@ -15,25 +15,12 @@ namespace UnityEngine
     {
         /// <summary>Not Unity API: where log lines go; the start program prints them.</summary>
         public static Action<LogType, string> Handler = (type, message) => Console.WriteLine(message);
-        public static bool isDebugBuild => true;
 
         public static void Log(object message) => Handler(LogType.Log, Text(message));
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Handler(LogType.Warning, Text(message));
         public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Handler(LogType.Error, Text(message));
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Handler(LogType.Exception, exception.ToString());
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void Assert(bool condition) { if (!condition) Handler(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Handler(LogType.Assert, Text(message)); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
         private static string Text(object message) => message == null ? "Null" : message.ToString();
     }
 
@@ -67,8 +54,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         internal static void Reload() => values = null;
         private static void Set(string key, object value) { Values[key] = value; Save(); }
@@ -91,20 +76,11 @@ namespace UnityEngine
         /// <summary>Settable here (not in Unity) so the start program picks the data folder.</summary>
         public static string persistentDataPath { get => dataPath; set => dataPath = value; }
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static string version { get; set; } = "1.0";
-        public static string identifier { get; set; } = "com.game.drift";
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        /// <summary>Not Unity API: the pages the game asked the phone to open, and whether it asked to quit.</summary>
+        /// <summary>Not Unity API: the pages the game asked the phone to open.</summary>
         public static readonly List<string> OpenedURLs = new List<string>();
-        public static bool QuitRequested { get; private set; }
 
         public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("[OpenURL] " + url); }
-        public static void Quit() { QuitRequested = true; Debug.Log("[Application.Quit]"); }
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
@@ -113,14 +89,12 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
-        public static float dpi { get; set; } = 420f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier { get; set; } = "standin-device-0001";
-        public static string deviceModel => "Stand-in";
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -150,9 +124,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>();
         private static Touch[] touchArray = new Touch[0];
-
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
 
         /// <summary>Not Unity API: the start program's finger on the screen, applied at the next frame.</summary>
         public static void SetPointer(bool down, Vector2 position) { pendingHeld = down; pendingPointer = position; }
@@ -185,34 +156,22 @@ namespace UnityEngine
         public static Vector3 mousePosition => new Vector3(pointer.x, pointer.y, 0f);
         public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonDown(int button) => button == 0 && downFrame == Time.frameCount;
-        public static bool GetMouseButtonUp(int button) => button == 0 && upFrame == Time.frameCount;
         public static int touchCount => touchArray.Length;
         public static Touch[] touches => (Touch[])touchArray.Clone();
-        public static Touch GetTouch(int index) => touchArray[index];
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool GetKey(KeyCode key) => keysDown.Contains(key);
         public static float GetAxis(string axisName) => 0f;
         public static float GetAxisRaw(string axisName) => 0f;
-        public static bool anyKeyDown => keysDown.Count > 0 || downFrame == Time.frameCount;
     }
 
     public class Camera : Behaviour
     {
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera") && c.enabled);
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
         public Color backgroundColor { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public float aspect => (rect.width * Screen.width) / (rect.height * Screen.height);
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public int cullingMask { get; set; } = -1;
         public float depth { get; set; }
         public RenderTexture targetTexture { get; set; }
-        public int pixelWidth => (int)(rect.width * Screen.width);
-        public int pixelHeight => (int)(rect.height * Screen.height);
 
         public void Render() { }
 
@@ -222,20 +181,11 @@ namespace UnityEngine
             float halfH = orthographicSize, halfW = orthographicSize * aspect;
             return new Vector3(local.x / (2f * halfW) + 0.5f, local.y / (2f * halfH) + 0.5f, local.z);
         }
-        public Vector3 ViewportToWorldPoint(Vector3 viewport)
-        {
-            float halfH = orthographicSize, halfW = orthographicSize * aspect;
-            var local = new Vector3((viewport.x - 0.5f) * 2f * halfW, (viewport.y - 0.5f) * 2f * halfH, viewport.z);
-            return transform.position + transform.rotation * local;
-        }
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             var v = WorldToViewportPoint(position);
             return new Vector3((rect.x + v.x * rect.width) * Screen.width, (rect.y + v.y * rect.height) * Screen.height, v.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 position) =>
-            ViewportToWorldPoint(new Vector3((position.x / Screen.width - rect.x) / rect.width, (position.y / Screen.height - rect.y) / rect.height, position.z));
-        public Vector3 ScreenToViewportPoint(Vector3 position) => new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
     }
 
     public class RenderTexture : Texture
@@ -244,7 +194,6 @@ namespace UnityEngine
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) => new RenderTexture(width, height, depthBuffer);
         public static void ReleaseTemporary(RenderTexture temp) { }
         public static RenderTexture active { get; set; }
-        public void Release() { }
         public void MarkRestoreExpected() { }
     }
 
@@ -254,7 +203,6 @@ namespace UnityEngine
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
         public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
         internal HttpContent Content => new FormUrlEncodedContent(fields);
-        public byte[] data => Content.ReadAsByteArrayAsync().Result;
     }
 
     /// <summary>Makes its request at once (real HTTP), so it is done before the next frame.</summary>
@@ -265,8 +213,6 @@ namespace UnityEngine
         public string error { get; private set; }
         public byte[] bytes { get; private set; } = new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
-        public bool isDone => true;
-        public float progress => 1f;
         public override bool keepWaiting => false;
 
         public WWW(string url) : this(url, (WWWForm)null) { }
@@ -289,7 +235,6 @@ namespace UnityEngine
             }
         }
 
-        public static string EscapeURL(string s) => EscapeURL(s, Encoding.UTF8);
         public static string EscapeURL(string s, Encoding e) => System.Web.HttpUtility.UrlEncode(s, e);
         public void LoadImageIntoTexture(Texture2D texture) => texture.LoadImage(bytes);
         public void Dispose() { }
@@ -311,13 +256,11 @@ namespace UnityEngine
     {
         public static Color color { get; set; }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 
     public static class GUI
     {
         public static bool Button(Rect position, string text) => false;
-        public static void Label(Rect position, string text) { }
     }
 
     public static class GUILayout
@@ -326,7 +269,5 @@ namespace UnityEngine
         public static void Label(string text, params object[] options) { }
         public static void BeginHorizontal(params object[] options) { }
         public static void EndHorizontal() { }
-        public static void BeginVertical(params object[] options) { }
-        public static void EndVertical() { }
     }
 }

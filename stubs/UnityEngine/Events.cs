@@ -27,15 +27,12 @@ namespace UnityEngine.Events
 
         protected Delegate[] PrepareInvoke() => m_Calls.ToArray();
 
-        public void RemoveAllListeners() => m_Calls.Clear();
-
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
 
         public void Invoke()
         {
@@ -46,9 +43,6 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
-
         public void Invoke(T0 arg0)
         {
             foreach (var call in PrepareInvoke()) ((UnityAction<T0>)call)(arg0);

@@ -10,22 +10,6 @@ namespace UnityEngine
         private static readonly List<string> s_Names = new List<string> { "Default" };
         private static readonly List<int> s_Ids = new List<int> { 0 };
 
-        private int m_Id;
-
-        public int id => m_Id;
-        public string name => IDToName(m_Id);
-        public int value => GetLayerValueFromID(m_Id);
-
-        public static SortingLayer[] layers
-        {
-            get
-            {
-                var result = new SortingLayer[s_Ids.Count];
-                for (int i = 0; i < s_Ids.Count; i++) result[i] = new SortingLayer { m_Id = s_Ids[i] };
-                return result;
-            }
-        }
-
         /// <summary>Sorting layers are project settings; an unknown name joins the list, above the others, the first time it is named.</summary>
         public static int NameToID(string name)
         {
@@ -44,12 +28,6 @@ namespace UnityEngine
             return index >= 0 ? s_Names[index] : "<unknown layer>";
         }
 
-        public static int GetLayerValueFromID(int id) => Math.Max(0, s_Ids.IndexOf(id));
-
-        public static int GetLayerValueFromName(string name) => Math.Max(0, s_Names.IndexOf(name));
-
-        public static bool IsValid(int id) => s_Ids.Contains(id);
-
         private static int StableId(string name)
         {
             unchecked
@@ -65,76 +43,16 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        [SerializeField] private List<string> m_ColorNames = new List<string>();
-        [SerializeField] private List<Color> m_Colors = new List<Color>();
-        [SerializeField] private List<string> m_FloatNames = new List<string>();
-        [SerializeField] private List<float> m_Floats = new List<float>();
-
         public Material() { name = "New Material"; }
-
-        public Material(Material source)
-        {
-            name = source.name;
-            m_ColorNames.AddRange(source.m_ColorNames);
-            m_Colors.AddRange(source.m_Colors);
-            m_FloatNames.AddRange(source.m_FloatNames);
-            m_Floats.AddRange(source.m_Floats);
-        }
-
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-
-        public void SetColor(string name, Color value) => Set(m_ColorNames, m_Colors, name, value);
-        public Color GetColor(string name) => Get(m_ColorNames, m_Colors, name, Color.white);
-        public void SetFloat(string name, float value) => Set(m_FloatNames, m_Floats, name, value);
-        public float GetFloat(string name) => Get(m_FloatNames, m_Floats, name, 0f);
-
-        private static void Set<T>(List<string> names, List<T> values, string name, T value)
-        {
-            int index = names.IndexOf(name);
-            if (index >= 0) values[index] = value;
-            else
-            {
-                names.Add(name);
-                values.Add(value);
-            }
-        }
-
-        private static T Get<T>(List<string> names, List<T> values, string name, T fallback)
-        {
-            int index = names.IndexOf(name);
-            return index >= 0 ? values[index] : fallback;
-        }
     }
 
     public class Renderer : Component
     {
-        private static readonly ConditionalWeakTable<Material, Renderer> s_MaterialOwners = new ConditionalWeakTable<Material, Renderer>();
-
         [SerializeField] private bool m_Enabled = true;
-        [SerializeField] private Material m_Material;
         [SerializeField] private int m_SortingLayerID;
         [SerializeField] private int m_SortingOrder;
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-
-        public bool isVisible => m_Enabled && gameObject.activeInHierarchy;
-
-        public Material sharedMaterial { get => m_Material; set => m_Material = value; }
-
-        /// <summary>As in Unity, the first read gives this renderer its own copy of the shared material.</summary>
-        public Material material
-        {
-            get
-            {
-                if (m_Material == null) return null;
-                if (s_MaterialOwners.TryGetValue(m_Material, out var owner) && ReferenceEquals(owner, this)) return m_Material;
-                var instance = new Material(m_Material) { name = m_Material.name + " (Instance)" };
-                s_MaterialOwners.Add(instance, this);
-                m_Material = instance;
-                return instance;
-            }
-            set => m_Material = value;
-        }
 
         public int sortingLayerID { get => m_SortingLayerID; set => m_SortingLayerID = value; }
         public string sortingLayerName { get => SortingLayer.IDToName(m_SortingLayerID); set => m_SortingLayerID = SortingLayer.NameToID(value); }
@@ -147,8 +65,6 @@ namespace UnityEngine
     {
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_FlipX;
-        [SerializeField] private bool m_FlipY;
         [SerializeField] private SpriteDrawMode m_DrawMode = SpriteDrawMode.Simple;
         [SerializeField] private Vector2 m_Size = Vector2.one;
 
@@ -163,9 +79,6 @@ namespace UnityEngine
         }
 
         public Color color { get => m_Color; set => m_Color = value; }
-        public bool flipX { get => m_FlipX; set => m_FlipX = value; }
-        public bool flipY { get => m_FlipY; set => m_FlipY = value; }
-        public SpriteDrawMode drawMode { get => m_DrawMode; set => m_DrawMode = value; }
         public Vector2 size { get => m_Size; set => m_Size = value; }
     }
 
@@ -178,8 +91,6 @@ namespace UnityEngine
         private static readonly ConditionalWeakTable<Mesh, MeshFilter> s_MeshOwners = new ConditionalWeakTable<Mesh, MeshFilter>();
 
         [SerializeField] private Mesh m_Mesh;
-
-        public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
 
         /// <summary>As in Unity, the first read gives this filter its own copy of the shared mesh.</summary>
         public Mesh mesh
@@ -211,8 +122,6 @@ namespace UnityEngine
             m_Colors = (Color[])source.m_Colors.Clone();
         }
 
-        public int vertexCount => m_Vertices.Length;
-
         public Vector3[] vertices
         {
             get => (Vector3[])m_Vertices.Clone();
@@ -232,12 +141,6 @@ namespace UnityEngine
                 }
                 m_Colors = (Color[])colors.Clone();
             }
-        }
-
-        public void Clear()
-        {
-            m_Vertices = new Vector3[0];
-            m_Colors = new Color[0];
         }
     }
 
@@ -382,63 +285,19 @@ namespace UnityEngine
         [SerializeField] private float m_Time = 5f;
         [SerializeField] private bool m_Emitting = true;
         [SerializeField] private Gradient m_ColorGradient = new Gradient();
-        [SerializeField] private float m_StartWidth = 1f;
-        [SerializeField] private float m_EndWidth = 1f;
-        [SerializeField] private float m_WidthMultiplier = 1f;
 
         private readonly List<Vector3> m_Points = new List<Vector3>();
         private readonly List<float> m_PointTimes = new List<float>();
 
         public float time { get => m_Time; set => m_Time = value; }
         public bool emitting { get => m_Emitting; set => m_Emitting = value; }
-        public float startWidth { get => m_StartWidth; set => m_StartWidth = value; }
-        public float endWidth { get => m_EndWidth; set => m_EndWidth = value; }
-        public float widthMultiplier { get => m_WidthMultiplier; set => m_WidthMultiplier = value; }
-        public Gradient colorGradient { get => GradientCopy.Of(m_ColorGradient); set => m_ColorGradient = GradientCopy.Of(value); }
         public Color startColor { get => m_ColorGradient.Evaluate(0f); set => m_ColorGradient = GradientCopy.WithEnd(m_ColorGradient, value, true); }
         public Color endColor { get => m_ColorGradient.Evaluate(1f); set => m_ColorGradient = GradientCopy.WithEnd(m_ColorGradient, value, false); }
-
-        public int positionCount
-        {
-            get
-            {
-                Record();
-                return m_Points.Count;
-            }
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            Record();
-            return m_Points[index];
-        }
 
         public void Clear()
         {
             m_Points.Clear();
             m_PointTimes.Clear();
-        }
-
-        private void Record()
-        {
-            float now = Time.time;
-            while (m_PointTimes.Count > 0 && now - m_PointTimes[0] > m_Time)
-            {
-                m_PointTimes.RemoveAt(0);
-                m_Points.RemoveAt(0);
-            }
-            if (!m_Emitting || !enabled || !gameObject.activeInHierarchy) return;
-            var position = transform.position;
-            if (m_Points.Count > 0 && m_PointTimes[m_PointTimes.Count - 1] == now)
-            {
-                m_Points[m_Points.Count - 1] = position;
-                return;
-            }
-            if (m_Points.Count == 0 || m_Points[m_Points.Count - 1] != position)
-            {
-                m_Points.Add(position);
-                m_PointTimes.Add(now);
-            }
         }
     }
 

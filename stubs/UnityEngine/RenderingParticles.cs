@@ -27,70 +27,9 @@ namespace UnityEngine
                 m_ConstantMax = constant;
             }
 
-            public MinMaxCurve(float min, float max)
-            {
-                m_Mode = ParticleSystemCurveMode.TwoConstants;
-                m_ConstantMin = min;
-                m_ConstantMax = max;
-            }
-
-            public ParticleSystemCurveMode mode { get => m_Mode; set => m_Mode = value; }
             public float constant { get => m_ConstantMax; set => m_ConstantMax = value; }
-            public float constantMin { get => m_ConstantMin; set => m_ConstantMin = value; }
-            public float constantMax { get => m_ConstantMax; set => m_ConstantMax = value; }
-
-            public float Evaluate(float time) => Evaluate(time, 1f);
-
-            public float Evaluate(float time, float lerpFactor) =>
-                m_Mode == ParticleSystemCurveMode.TwoConstants ? Mathf.Lerp(m_ConstantMin, m_ConstantMax, lerpFactor) : m_ConstantMax;
 
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
-        }
-
-        [Serializable]
-        public struct MinMaxGradient
-        {
-            [SerializeField] private ParticleSystemGradientMode m_Mode;
-            [SerializeField] private Color m_ColorMin;
-            [SerializeField] private Color m_ColorMax;
-
-            public MinMaxGradient(Color color)
-            {
-                m_Mode = ParticleSystemGradientMode.Color;
-                m_ColorMin = Color.black;
-                m_ColorMax = color;
-            }
-
-            public MinMaxGradient(Color min, Color max)
-            {
-                m_Mode = ParticleSystemGradientMode.TwoColors;
-                m_ColorMin = min;
-                m_ColorMax = max;
-            }
-
-            public ParticleSystemGradientMode mode { get => m_Mode; set => m_Mode = value; }
-            public Color color { get => m_ColorMax; set => m_ColorMax = value; }
-            public Color colorMin { get => m_ColorMin; set => m_ColorMin = value; }
-            public Color colorMax { get => m_ColorMax; set => m_ColorMax = value; }
-
-            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
-        }
-
-        public struct MainModule
-        {
-            private readonly ParticleSystem m_ParticleSystem;
-
-            internal MainModule(ParticleSystem particleSystem) { m_ParticleSystem = particleSystem; }
-
-            public float duration { get => m_ParticleSystem.m_Duration; set => m_ParticleSystem.m_Duration = value; }
-            public bool loop { get => m_ParticleSystem.m_Loop; set => m_ParticleSystem.m_Loop = value; }
-            public bool playOnAwake { get => m_ParticleSystem.m_PlayOnAwake; set => m_ParticleSystem.m_PlayOnAwake = value; }
-            public MinMaxCurve startLifetime { get => m_ParticleSystem.m_StartLifetime; set => m_ParticleSystem.m_StartLifetime = value; }
-            public MinMaxCurve startSpeed { get => m_ParticleSystem.m_StartSpeed; set => m_ParticleSystem.m_StartSpeed = value; }
-            public MinMaxCurve startSize { get => m_ParticleSystem.m_StartSize; set => m_ParticleSystem.m_StartSize = value; }
-            public MinMaxGradient startColor { get => m_ParticleSystem.m_StartColor; set => m_ParticleSystem.m_StartColor = value; }
-            public float simulationSpeed { get => m_ParticleSystem.m_SimulationSpeed; set => m_ParticleSystem.m_SimulationSpeed = value; }
-            public int maxParticles { get => m_ParticleSystem.m_MaxParticles; set => m_ParticleSystem.m_MaxParticles = value; }
         }
 
         public struct EmissionModule
@@ -99,21 +38,12 @@ namespace UnityEngine
 
             internal EmissionModule(ParticleSystem particleSystem) { m_ParticleSystem = particleSystem; }
 
-            public bool enabled { get => m_ParticleSystem.m_EmissionEnabled; set => m_ParticleSystem.m_EmissionEnabled = value; }
             public MinMaxCurve rateOverTime { get => m_ParticleSystem.m_RateOverTime; set => m_ParticleSystem.m_RateOverTime = value; }
-            public float rateOverTimeMultiplier { get => m_ParticleSystem.m_RateOverTime.constant; set { var r = m_ParticleSystem.m_RateOverTime; r.constant = value; m_ParticleSystem.m_RateOverTime = r; } }
         }
 
         [SerializeField] private float m_Duration = 5f;
         [SerializeField] private bool m_Loop = true;
-        [SerializeField] private bool m_PlayOnAwake = true;
-        [SerializeField] private MinMaxCurve m_StartLifetime = new MinMaxCurve(5f);
-        [SerializeField] private MinMaxCurve m_StartSpeed = new MinMaxCurve(5f);
-        [SerializeField] private MinMaxCurve m_StartSize = new MinMaxCurve(1f);
-        [SerializeField] private MinMaxGradient m_StartColor = new MinMaxGradient(Color.white);
         [SerializeField] private float m_SimulationSpeed = 1f;
-        [SerializeField] private int m_MaxParticles = 1000;
-        [SerializeField] private bool m_EmissionEnabled = true;
         [SerializeField] private MinMaxCurve m_RateOverTime = new MinMaxCurve(10f);
 
         private bool m_Playing;
@@ -123,14 +53,9 @@ namespace UnityEngine
         private float m_StopTime;
         private float m_PausedAt;
 
-        public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
 
         private float Elapsed => (m_Paused ? m_PausedAt : Time.time - m_PlayStart) * m_SimulationSpeed;
-
-        private float Lifetime => m_StartLifetime.mode == ParticleSystemCurveMode.TwoConstants ? m_StartLifetime.constantMax : m_StartLifetime.constant;
-
-        public float time => m_Playing ? (m_Loop && m_Duration > 0f ? Elapsed % m_Duration : Mathf.Min(Elapsed, m_Duration)) : 0f;
 
         public bool isEmitting
         {
@@ -140,22 +65,6 @@ namespace UnityEngine
                 return m_Loop || Elapsed < m_Duration;
             }
         }
-
-        public bool isPlaying
-        {
-            get
-            {
-                if (!m_Playing) return false;
-                if (m_Paused) return false;
-                if (isEmitting) return true;
-                float emissionEnd = m_Emitting ? m_Duration : (m_StopTime - m_PlayStart) * m_SimulationSpeed;
-                return Elapsed < emissionEnd + Lifetime;
-            }
-        }
-
-        public bool isPaused => m_Playing && m_Paused;
-
-        public bool isStopped => !isPlaying && !isPaused;
 
         public void Play() => Play(true);
 
@@ -177,8 +86,6 @@ namespace UnityEngine
 
         public void Stop() => Stop(true, ParticleSystemStopBehavior.StopEmitting);
 
-        public void Stop(bool withChildren) => Stop(withChildren, ParticleSystemStopBehavior.StopEmitting);
-
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
         {
             if (m_Playing && m_Emitting)
@@ -188,18 +95,6 @@ namespace UnityEngine
             }
             if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) Clear(false);
             if (withChildren) ForChildren(ps => ps.Stop(false, stopBehavior));
-        }
-
-        public void Pause() => Pause(true);
-
-        public void Pause(bool withChildren)
-        {
-            if (m_Playing && !m_Paused)
-            {
-                m_PausedAt = Time.time - m_PlayStart;
-                m_Paused = true;
-            }
-            if (withChildren) ForChildren(ps => ps.Pause(false));
         }
 
         public void Clear() => Clear(true);

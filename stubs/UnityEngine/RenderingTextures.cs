@@ -39,8 +39,6 @@ namespace UnityEngine
             name = "";
         }
 
-        public TextureFormat format => m_Format;
-
         private Color32[] Pixels
         {
             get
@@ -48,20 +46,6 @@ namespace UnityEngine
                 if (m_Pixels == null || m_Pixels.Length != width * height) m_Pixels = new Color32[width * height];
                 return m_Pixels;
             }
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            x = Mathf.Clamp(x, 0, width - 1);
-            y = Mathf.Clamp(y, 0, height - 1);
-            return Pixels[y * width + x];
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x < 0 || y < 0 || x >= width || y >= height) return;
-            Pixels[y * width + x] = color;
-            m_LoadedPng = null;
         }
 
         /// <summary>Nothing is ever drawn here, so the active render target reads as opaque black.</summary>
@@ -258,9 +242,7 @@ namespace UnityEngine
 
         private Sprite() { }
 
-        public Texture2D texture => m_Texture;
         public Rect rect => m_Rect;
-        public Vector2 pivot => m_Pivot;
         public float pixelsPerUnit => m_PixelsPerUnit;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
@@ -286,10 +268,6 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest) => RenderTexture.active = dest;
-
         public static void Blit(Texture source, RenderTexture dest, Material mat) => RenderTexture.active = dest;
-
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) => RenderTexture.active = dest;
     }
 }

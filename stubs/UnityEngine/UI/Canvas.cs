@@ -7,21 +7,11 @@ namespace UnityEngine
 
     public sealed class Canvas : Behaviour
     {
-        [SerializeField] private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
-        [SerializeField] private Camera m_Camera;
-        [SerializeField] private bool m_OverrideSorting;
         [SerializeField] private int m_SortingLayerID;
         [SerializeField] private int m_SortingOrder;
-        [SerializeField] private float m_ScaleFactor = 1f;
 
-        public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
-        public Camera worldCamera { get => m_Camera; set => m_Camera = value; }
-        public bool overrideSorting { get => m_OverrideSorting; set => m_OverrideSorting = value; }
         public int sortingLayerID { get => m_SortingLayerID; set => m_SortingLayerID = value; }
-        public string sortingLayerName { get => SortingLayer.IDToName(m_SortingLayerID); set => m_SortingLayerID = SortingLayer.NameToID(value); }
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
-        public float scaleFactor { get => m_ScaleFactor; set => m_ScaleFactor = Mathf.Max(0.01f, value); }
-        public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -52,7 +42,6 @@ namespace UnityEngine.UI
 
         [SerializeField] private ScaleMode m_UiScaleMode = ScaleMode.ConstantPixelSize;
         [SerializeField] protected Vector2 m_ReferenceResolution = new Vector2(800f, 600f);
-        [SerializeField] protected float m_MatchWidthOrHeight;
 
         public ScaleMode uiScaleMode { get => m_UiScaleMode; set => m_UiScaleMode = value; }
         public Vector2 referenceResolution
@@ -66,7 +55,6 @@ namespace UnityEngine.UI
                 m_ReferenceResolution = value;
             }
         }
-        public float matchWidthOrHeight { get => m_MatchWidthOrHeight; set => m_MatchWidthOrHeight = value; }
     }
 
     public class LayoutRebuilder
@@ -82,12 +70,6 @@ namespace UnityEngine.UI
                 element.Rebuild(CanvasUpdate.PostLayout);
                 element.LayoutComplete();
             }
-        }
-
-        public static void MarkLayoutForRebuild(RectTransform rect)
-        {
-            if (rect == null) return;
-            foreach (var graphic in rect.GetComponents<Graphic>()) graphic.SetLayoutDirty();
         }
     }
 }

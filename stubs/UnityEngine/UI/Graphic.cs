@@ -49,10 +49,7 @@ namespace UnityEngine.UI
     public interface ICanvasElement
     {
         void Rebuild(CanvasUpdate executing);
-        Transform transform { get; }
         void LayoutComplete();
-        void GraphicUpdateComplete();
-        bool IsDestroyed();
     }
 
     public interface IMeshModifier
@@ -68,7 +65,6 @@ namespace UnityEngine.UI
         public VertexHelper() { }
 
         public int currentVertCount => m_Vertices.Count;
-        public int currentIndexCount => m_Indices.Count;
 
         public void Clear()
         {
@@ -91,27 +87,11 @@ namespace UnityEngine.UI
             m_Vertices.Add(v);
         }
 
-        public void AddVert(UIVertex v) => m_Vertices.Add(v);
-
         public void AddTriangle(int idx0, int idx1, int idx2)
         {
             m_Indices.Add(idx0);
             m_Indices.Add(idx1);
             m_Indices.Add(idx2);
-        }
-
-        public void AddUIVertexQuad(UIVertex[] verts)
-        {
-            int start = currentVertCount;
-            for (int i = 0; i < 4; i++) AddVert(verts[i]);
-            AddTriangle(start, start + 1, start + 2);
-            AddTriangle(start + 2, start + 3, start);
-        }
-
-        public void GetUIVertexStream(List<UIVertex> stream)
-        {
-            stream.Clear();
-            foreach (var index in m_Indices) stream.Add(m_Vertices[index]);
         }
 
         internal void CopyVertices(List<UIVertex> results)
@@ -123,9 +103,7 @@ namespace UnityEngine.UI
 
     public abstract class Graphic : UIBehaviour, ICanvasElement
     {
-        [SerializeField] protected Material m_Material;
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_RaycastTarget = true;
 
         private bool m_VertsDirty = true;
         private readonly List<UIVertex> m_BuiltVertices = new List<UIVertex>();
@@ -141,25 +119,8 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-
         /// <summary>A UI graphic always sits on a RectTransform; as Unity does when the component is added, a plain Transform is turned into one.</summary>
         public RectTransform rectTransform => transform as RectTransform ?? (RectTransform)gameObject.AddComponent(typeof(RectTransform));
-
-        public Canvas canvas => GetComponentInParent<Canvas>();
-
-        public virtual Material material
-        {
-            get => m_Material;
-            set
-            {
-                if (m_Material == value) return;
-                m_Material = value;
-                SetMaterialDirty();
-            }
-        }
-
-        public virtual Texture mainTexture => null;
 
         /// <summary>Stand-in only: the vertices of the last mesh rebuild, after every mesh effect on the object ran.</summary>
         public IReadOnlyList<UIVertex> builtVertices => m_BuiltVertices;
@@ -185,8 +146,6 @@ namespace UnityEngine.UI
         }
 
         public virtual void LayoutComplete() { }
-
-        public virtual void GraphicUpdateComplete() { }
 
         public Rect GetPixelAdjustedRect()
         {
@@ -235,17 +194,12 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField] private bool m_Maskable = true;
-
-        public bool maskable { get => m_Maskable; set => m_Maskable = value; }
     }
 
     public class Image : MaskableGraphic
     {
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private float m_FillAmount = 1f;
-
-        private Sprite m_OverrideSprite;
 
         public Sprite sprite
         {
@@ -254,17 +208,6 @@ namespace UnityEngine.UI
             {
                 if (m_Sprite == value) return;
                 m_Sprite = value;
-                SetAllDirty();
-            }
-        }
-
-        public Sprite overrideSprite
-        {
-            get => m_OverrideSprite != null ? m_OverrideSprite : sprite;
-            set
-            {
-                if (m_OverrideSprite == value) return;
-                m_OverrideSprite = value;
                 SetAllDirty();
             }
         }
@@ -280,8 +223,6 @@ namespace UnityEngine.UI
                 SetVerticesDirty();
             }
         }
-
-        public override Texture mainTexture => overrideSprite != null ? overrideSprite.texture : null;
     }
 
     public class RawImage : MaskableGraphic
@@ -299,8 +240,6 @@ namespace UnityEngine.UI
                 SetMaterialDirty();
             }
         }
-
-        public override Texture mainTexture => m_Texture;
     }
 
     public class Text : MaskableGraphic

@@ -27,14 +27,6 @@ namespace UnityEngine.UI
         private bool m_Dragging;
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
-        public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
-        public bool vertical { get => m_Vertical; set => m_Vertical = value; }
-        public MovementType movementType { get => m_MovementType; set => m_MovementType = value; }
-        public bool inertia { get => m_Inertia; set => m_Inertia = value; }
-        public float decelerationRate { get => m_DecelerationRate; set => m_DecelerationRate = value; }
-        public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
-        public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
 
         protected RectTransform viewRect => m_Viewport != null ? m_Viewport : transform as RectTransform;
 
@@ -111,23 +103,6 @@ namespace UnityEngine.UI
             m_Dragging = true;
         }
 
-        public virtual void OnDrag(PointerEventData eventData)
-        {
-            if (!m_Dragging || eventData.button != PointerEventData.InputButton.Left || !IsActive()) return;
-            var position = normalizedPosition;
-            for (int axis = 0; axis < 2; axis++)
-            {
-                if (axis == 0 ? !m_Horizontal : !m_Vertical) continue;
-                position[axis] = MoveBy(position[axis], eventData.delta[axis], axis);
-            }
-            ApplyPosition(ApplyLimits(position));
-            if (m_Inertia && Time.deltaTime > 0f)
-            {
-                var newVelocity = eventData.delta / Time.deltaTime;
-                m_Velocity = Vector2.Lerp(m_Velocity, newVelocity, 0.5f);
-            }
-        }
-
         public virtual void OnEndDrag(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left) return;
@@ -193,8 +168,6 @@ namespace UnityEngine.UI
         }
 
         public virtual void LayoutComplete() { }
-
-        public virtual void GraphicUpdateComplete() { }
 
         public virtual void SetLayoutHorizontal() { }
 

@@ -30,10 +30,6 @@ namespace UnityEngine.UI
 
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
 
-        protected bool isPointerInside => m_IsPointerInside;
-        protected bool isPointerDown => m_IsPointerDown;
-        protected bool hasSelection => m_HasSelection;
-
         public virtual bool IsInteractable() => m_Interactable && ParentGroupAllowsInteraction();
 
         private bool ParentGroupAllowsInteraction()
@@ -49,8 +45,6 @@ namespace UnityEngine.UI
             }
             return true;
         }
-
-        protected bool IsPressed() => IsActive() && m_IsPointerInside && m_IsPointerDown;
 
         public virtual void Select()
         {
@@ -130,29 +124,13 @@ namespace UnityEngine.UI
 
         private bool m_HasFocus;
 
-        public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
         public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; UpdateLabel(); } }
-        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public bool isFocused => m_HasFocus;
-
-        public int characterLimit
-        {
-            get => m_CharacterLimit;
-            set
-            {
-                m_CharacterLimit = Math.Max(0, value);
-                if (m_CharacterLimit > 0 && m_Text.Length > m_CharacterLimit) SetText(m_Text, true);
-            }
-        }
 
         public string text
         {
             get => m_Text;
             set => SetText(value, true);
         }
-
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
 
         protected void SetText(string value, bool sendCallback)
         {
