@@ -9,7 +9,7 @@ namespace TMPro
 {
     public abstract class TMP_Text : MaskableGraphic
     {
-        [TextArea(5, 10)] [SerializeField] protected string m_text = string.Empty;
+        [SerializeField] protected string m_text = string.Empty;
 
         public virtual string text
         {

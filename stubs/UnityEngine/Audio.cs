@@ -3,10 +3,6 @@ using UnityEngine.Audio;
 
 namespace UnityEngine.Audio
 {
-    public class AudioMixer : Object
-    {
-        public AudioMixer() { }
-    }
 
     public class AudioMixerGroup : Object
     {

@@ -38,19 +38,6 @@ namespace UnityEngine
         }
     }
 
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius { get; set; } = 0.5f;
-        internal override IList<Vector2> WorldPoints() => new[] { World(Vector2.zero) };
-        internal override float Radius { get { var s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y)); } }
-    }
-
-    public class PolygonCollider2D : Collider2D
-    {
-        public Vector2[] points { get; set; } = new Vector2[0];
-        internal override IList<Vector2> WorldPoints() => points.Select(World).ToArray();
-    }
-
     public class EdgeCollider2D : Collider2D
     {
         public Vector2[] points { get; set; } = new Vector2[0];

@@ -7,8 +7,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -18,11 +16,6 @@ namespace UnityEngine.Events
         protected void AddCall(Delegate call)
         {
             if (call != null) m_Calls.Add(call);
-        }
-
-        protected void RemoveCall(Delegate call)
-        {
-            if (call != null) m_Calls.RemoveAll(c => c.Equals(call));
         }
 
         protected Delegate[] PrepareInvoke() => m_Calls.ToArray();
@@ -49,15 +42,4 @@ namespace UnityEngine.Events
         }
     }
 
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (var call in PrepareInvoke()) ((UnityAction<T0, T1>)call)(arg0, arg1);
-        }
-    }
 }

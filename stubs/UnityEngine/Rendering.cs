@@ -228,57 +228,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class LineRenderer : Renderer
-    {
-        [SerializeField] private List<Vector3> m_Positions = new List<Vector3>();
-        [SerializeField] private Gradient m_ColorGradient = new Gradient();
-        [SerializeField] private float m_StartWidth = 1f;
-        [SerializeField] private float m_EndWidth = 1f;
-        [SerializeField] private bool m_UseWorldSpace = true;
-
-        public int positionCount
-        {
-            get => m_Positions.Count;
-            set
-            {
-                value = Math.Max(0, value);
-                while (m_Positions.Count > value) m_Positions.RemoveAt(m_Positions.Count - 1);
-                while (m_Positions.Count < value) m_Positions.Add(Vector3.zero);
-            }
-        }
-
-        public void SetPosition(int index, Vector3 position)
-        {
-            if (index < 0 || index >= m_Positions.Count) { Debug.LogError("LineRenderer.SetPosition index out of bounds!"); return; }
-            m_Positions[index] = position;
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            if (index < 0 || index >= m_Positions.Count) { Debug.LogError("LineRenderer.GetPosition index out of bounds!"); return Vector3.zero; }
-            return m_Positions[index];
-        }
-
-        public void SetPositions(Vector3[] positions)
-        {
-            for (int i = 0; i < positions.Length && i < m_Positions.Count; i++) m_Positions[i] = positions[i];
-        }
-
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = Math.Min(positions.Length, m_Positions.Count);
-            for (int i = 0; i < n; i++) positions[i] = m_Positions[i];
-            return n;
-        }
-
-        public bool useWorldSpace { get => m_UseWorldSpace; set => m_UseWorldSpace = value; }
-        public float startWidth { get => m_StartWidth; set => m_StartWidth = value; }
-        public float endWidth { get => m_EndWidth; set => m_EndWidth = value; }
-        public Gradient colorGradient { get => GradientCopy.Of(m_ColorGradient); set => m_ColorGradient = GradientCopy.Of(value); }
-        public Color startColor { get => m_ColorGradient.Evaluate(0f); set => m_ColorGradient = GradientCopy.WithEnd(m_ColorGradient, value, true); }
-        public Color endColor { get => m_ColorGradient.Evaluate(1f); set => m_ColorGradient = GradientCopy.WithEnd(m_ColorGradient, value, false); }
-    }
-
     /// <summary>A trail samples its object's position whenever it is read while emitting, and forgets points older than time.</summary>
     public sealed class TrailRenderer : Renderer
     {
@@ -303,17 +252,6 @@ namespace UnityEngine
 
     internal static class GradientCopy
     {
-        internal static Gradient Of(Gradient source)
-        {
-            var copy = new Gradient();
-            if (source != null)
-            {
-                copy.mode = source.mode;
-                copy.SetKeys(source.colorKeys, source.alphaKeys);
-            }
-            return copy;
-        }
-
         internal static Gradient WithEnd(Gradient source, Color color, bool start)
         {
             var startColor = start ? color : source.Evaluate(0f);

@@ -244,7 +244,7 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
-        [TextArea(3, 10)] [SerializeField] protected string m_Text = string.Empty;
+        [SerializeField] protected string m_Text = string.Empty;
 
         public virtual string text
         {
