@@ -21,15 +21,13 @@ public sealed class AdsRun
 
     public AdsRun()
     {
-        var root = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(root.FullName, "Game.sln"))) root = root.Parent;
         int opened = 0, closed = 0;
         AdsController.AdsControllerAction open = () => opened++, close = () => closed++;
         AdsController.OnInterstitialOpening += open;
         AdsController.OnInterstitialClosed += close;
         var text = new StringWriter();
-        var host = new GameHost(AdsTests.Dir(), 44, null, text);
-        foreach (var line in File.ReadLines(Path.Combine(root.FullName, "host", "ads.txt"))) host.Execute(line);
+        var host = new GameHost(TestWorld.NewDir(), 44, null, text);
+        foreach (var line in File.ReadLines(Path.Combine(TestWorld.Root, "host", "ads.txt"))) host.Execute(line);
         LoadingPanelOn = BaseService._instance._loadingAds.activeSelf;
         Reported = Social.ReportedScores.Count;
         host.Quit();
@@ -46,11 +44,9 @@ public class AdsTests : IClassFixture<AdsRun>
 
     public AdsTests(AdsRun run) => this.run = run;
 
-    internal static string Dir() => Path.Combine(Path.GetTempPath(), "drift-tests", Guid.NewGuid().ToString("N"));
-
     private static GameHost Started(string dir = null)
     {
-        var host = new GameHost(dir ?? Dir(), 44, null, TextWriter.Null);
+        var host = new GameHost(dir ?? TestWorld.NewDir(), 44, null, TextWriter.Null);
         host.Execute("wait 7");
         return host;
     }
@@ -111,7 +107,7 @@ public class AdsTests : IClassFixture<AdsRun>
     [Fact]
     public void PaidRemoveAdsEndsBannersAndInterstitialsAndDisablesTheButtonForGood()
     {
-        var dir = Dir();
+        var dir = TestWorld.NewDir();
         var host = Started(dir);
         StoreStandIn.ApprovePurchase("removeads");
         InOrder(Run(host, "tap NoAdsButton", "screen"), "store: removeads paid", "ironSource: banner hidden", "[NoAdsButton off]");
@@ -131,7 +127,7 @@ public class AdsTests : IClassFixture<AdsRun>
     [Fact]
     public void AdsFlagFollowsThePurchaseKeysAndTheRemoveAdsKeyBlocksAdsEvenWhenOn()
     {
-        var dir = Dir();
+        var dir = TestWorld.NewDir();
         new GameHost(dir, 44, null, TextWriter.Null);
         Assert.True(GameData.Get<bool>(BaseService._instance, "isHaveAds"));
         new GameHost(dir, 44, null, TextWriter.Null);
@@ -153,7 +149,7 @@ public class AdsTests : IClassFixture<AdsRun>
     [Fact]
     public void RatePromptFromTheFifthAskCountsOnAfterARestartAndStopsWhenDeclined()
     {
-        var dir = Dir();
+        var dir = TestWorld.NewDir();
         new GameHost(dir, 44, null, TextWriter.Null);
         bool[] Ask(int times) => Enumerable.Range(0, times).Select(_ => (bool)Call(BaseService._instance, "isShowRatePopup")).ToArray();
         Assert.Equal(new[] { false, false, false, false, true, true }, Ask(6));
@@ -272,7 +268,7 @@ public class AdsTests : IClassFixture<AdsRun>
     [Fact]
     public void PlayerTargetGoesToTenjinOnceWhenTheSavedPlayTimeReachesIt()
     {
-        var dir = Dir();
+        var dir = TestWorld.NewDir();
         Application.persistentDataPath = dir;
         PlayerPrefs.SetInt("GameplayTime", 899);
         var host = Started(dir);

@@ -15,7 +15,7 @@ public class HostTests
     [Fact]
     public void SplashMenuRunAndASecondStartSeeingTheSave()
     {
-        var dir = Path.Combine(Path.GetTempPath(), "drift-tests", Guid.NewGuid().ToString("N"));
+        var dir = TestWorld.NewDir();
         var host = new GameHost(dir, Seed, null, TextWriter.Null);
         Assert.Equal(Scenes.Splash, SceneManager.GetActiveScene().name);
 

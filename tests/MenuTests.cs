@@ -19,14 +19,12 @@ public sealed class MenuRuns
 
     public MenuRuns()
     {
-        var dir = MenuRuleTests.NewDir();
-        var folder = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(folder, "host", "menus.txt"))) folder = Path.GetDirectoryName(folder);
+        var dir = TestWorld.NewDir();
         foreach (var file in new[] { "menus", "market", "restart" })
         {
             var host = new GameHost(dir, 44, null, TextWriter.Null);
             var key = file;
-            foreach (var line in File.ReadLines(Path.Combine(folder, "host", file + ".txt")))
+            foreach (var line in File.ReadLines(Path.Combine(TestWorld.Root, "host", file + ".txt")))
             {
                 if (line.StartsWith("#")) key = file + line;
                 sections[key] = sections.GetValueOrDefault(key) + host.Execute(line);
@@ -123,8 +121,6 @@ public class MenuTests : IClassFixture<MenuRuns>
 /// <summary>The rules the menu jobs rest on, and job 9 through its own calls.</summary>
 public class MenuRuleTests
 {
-    public static string NewDir() => Path.Combine(Path.GetTempPath(), "drift-tests", Guid.NewGuid().ToString("N"));
-
     private static GameHost Start(string dir, params (string key, object value)[] prefs)
     {
         Application.persistentDataPath = dir;
@@ -146,7 +142,7 @@ public class MenuRuleTests
     [Fact]
     public void MenuButtonsSlideInTheCounterCatchesUpAndTheMarketBadgeFollowsTheThousand()
     {
-        var host = Start(NewDir(), ("CurrencyKey", 1000));
+        var host = Start(TestWorld.NewDir(), ("CurrencyKey", 1000));
         foreach (var item in Object.FindObjectsOfType<MenuButtonItem>())
             Assert.Equal(item.name == "MissionsButton" || item.name == "ReviewButton" ? -50f : 50f, item.rectTransform.anchoredPosition.x, 3);
         Assert.Contains("[MarketButton]  \"!\"", host.Execute("screen"));
@@ -165,7 +161,7 @@ public class MenuRuleTests
     [Fact]
     public void SkipsCostMoreForEachSkippedMissionAndNeedTheRubiesWhileTheActiveRowIsHighlightedAndScrolledTo()
     {
-        var host = Start(NewDir(), ("CurrencyKey", 1000));
+        var host = Start(TestWorld.NewDir(), ("CurrencyKey", 1000));
         Open(host, "MissionsButton");
         var popup = Object.FindObjectOfType<MissionsPopup>();
         var rows = Get<List<MissionButton>>(popup, "buttons");
@@ -186,7 +182,7 @@ public class MenuRuleTests
     [Fact]
     public void TheMissionsBadgeStaysWhileAnythingIsUnclaimedAndOnlyPersistentProgressSurvivesARestart()
     {
-        var dir = NewDir();
+        var dir = TestWorld.NewDir();
         var host = Start(dir, ("IsNewUser", 1), ("Mission1Completed", 1), ("Mission2", 10), ("Mission2Completed", 1));
         for (int claim = 0; claim < 2; claim++)
         {
@@ -215,7 +211,7 @@ public class MenuRuleTests
     [Fact]
     public void RandomUnlockSpendsOnlyWhileARubyCarIsLeftAndTheSelectedCarDrivesAfterARestart()
     {
-        var dir = NewDir();
+        var dir = TestWorld.NewDir();
         var host = Start(dir, ("CurrencyKey", 1400));
         Open(host, "MarketButton");
         host.Execute("tap UnlockRandomButton");
@@ -243,7 +239,7 @@ public class MenuRuleTests
     {
         foreach (var (since, shown) in new[] { (100.0, false), (86401.0, true) })
         {
-            var host = Start(NewDir(), ("ClaimedCars", 1), ("TimesAwarded", 10), ("Timestamp", Ago(since)));
+            var host = Start(TestWorld.NewDir(), ("ClaimedCars", 1), ("TimesAwarded", 10), ("Timestamp", Ago(since)));
             Open(host, "MarketButton");
             var screen = host.Execute("screen");
             Assert.Contains("[CarItem(Clone)]  [SelectButton]  [CarItem(Clone)]  \"Daily reward\"  [CarItem(Clone)]  [InstagramButton]", screen);
@@ -254,7 +250,7 @@ public class MenuRuleTests
     [Fact]
     public void DailyRewardsRunFiveDayCyclesUnlockingBothCarsThenRubiesAndWaitForTheTimer()
     {
-        var dir = NewDir();
+        var dir = TestWorld.NewDir();
         int[] rewards = { 25, 50, 75, 100, 0, 25, 50, 75, 100, 0, 25, 50, 75, 100, 150 };
         int total = 0;
         for (int claim = 0; claim < rewards.Length; claim++)
@@ -282,7 +278,7 @@ public class MenuRuleTests
             ("tap Star3", false, true, "false", "0"), ("key Escape", false, false, "true", "0")
         })
         {
-            var host = Start(NewDir(), ("COUNT_TIME_SHOW_RATE_POPUP", "1"));
+            var host = Start(TestWorld.NewDir(), ("COUNT_TIME_SHOW_RATE_POPUP", "1"));
             int urls = Application.OpenedURLs.Count;
             Assert.Contains("[RateLaterButton]", host.Execute("screen"));
             host.Execute(command);
@@ -299,7 +295,7 @@ public class MenuRuleTests
     [Fact]
     public void ExitPopupHoldsUpToThreeValidGamesWithADotEachAndTheDotsFollowTheSnappedPage()
     {
-        var host = Start(NewDir());
+        var host = Start(TestWorld.NewDir());
         var exit = Object.FindObjectOfType<PopupAskExit>();
         var dots = Get<Image[]>(exit, "_imgCircles");
         Assert.False(dots[1].gameObject.activeSelf);
@@ -321,7 +317,7 @@ public class MenuRuleTests
     [Fact]
     public void PlaySoundPlaysTheClipOfItsTypeOnAPooledObjectThatGoesBackWhenTheClipEnds()
     {
-        var host = Start(NewDir());
+        var host = Start(TestWorld.NewDir());
         IEnumerable<string> Playing() => Object.FindObjectsOfType<SoundObject>().Select(s => s.Clip.name).OrderBy(n => n);
         foreach (AudioTypes type in Enum.GetValues(typeof(AudioTypes))) SoundManager.PlaySound(type);
         Assert.Equal(Enum.GetNames(typeof(AudioTypes)).OrderBy(n => n), Playing());
@@ -360,7 +356,7 @@ public class MenuRuleTests
     [Fact]
     public void Job9OfflineEarningsPayPerSecondAwayInACountingPopupWhoseCollectReportsTheAmount()
     {
-        var host = Start(NewDir());
+        var host = Start(TestWorld.NewDir());
         ulong calculated = 0, collected = 0;
         var handler = Offline<PopupOfflineEarnings>(false).SetRubiesPerSecond(2).SetMaximumSecondsAllowed(3600).SetMinimumSecondsToShowPanel(60)
             .AddOnCalculationFinish(r => calculated = r).AddOnCollectButtonPress(r => collected = r);
@@ -382,7 +378,7 @@ public class MenuRuleTests
     [Fact]
     public void OfflineEarningsStopAtTheMaximumAShortAbsenceIsCreditedWithoutAPopupAndQuitSavesTheTime()
     {
-        var host = Start(NewDir());
+        var host = Start(TestWorld.NewDir());
         foreach (var (away, earned, popup) in new[] { (36000.5, 14400ul, true), (30.5, 60ul, false) })
         {
             ulong calculated = 0, credited = 0;

@@ -11,30 +11,26 @@ public class OnlineTests : IClassFixture<GameServerProcess>
 {
     private const string Banner = "ca-app-pub-0000000000000000/0000000001", FbBanner = "000000000000000_00000000000000001";
     private readonly GameServerProcess server;
-    private readonly string root;
 
     public OnlineTests(GameServerProcess server)
     {
         this.server = server;
-        var dir = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(dir.FullName, "Game.sln"))) dir = dir.Parent;
-        root = dir.FullName;
     }
 
     /// <summary>The output of each "screen" of the run, in order (0 is what came before the first).</summary>
     private string[] Run(bool withServer, string dir = null)
     {
         var output = new StringWriter();
-        dir ??= Path.Combine(Path.GetTempPath(), "drift-tests", Guid.NewGuid().ToString("N"));
-        new GameHost(dir, 44, withServer ? server.Url : null, output).Run(new StringReader(File.ReadAllText(Path.Combine(root, "host", "online.txt"))));
+        dir ??= TestWorld.NewDir();
+        new GameHost(dir, 44, withServer ? server.Url : null, output).Run(new StringReader(File.ReadAllText(Path.Combine(TestWorld.Root, "host", "online.txt"))));
         return output.ToString().Split("screen at ");
     }
 
     [Fact]
     public void SplashAppliesAndSavesTheServerConfigWhichStandsWithoutTheServer()
     {
-        File.Copy(Path.Combine(root, "stubs", "GameServer", "ads.json"), server.ConfigPath, true);
-        var dir = Path.Combine(Path.GetTempPath(), "drift-tests", Guid.NewGuid().ToString("N"));
+        File.Copy(Path.Combine(TestWorld.Root, "stubs", "GameServer", "ads.json"), server.ConfigPath, true);
+        var dir = TestWorld.NewDir();
         var screens = Run(true, dir);
         Assert.Contains("Config result {\"banner\":\"" + Banner, screens[0]);
         Assert.Contains("LoadingBar 34%", screens[1]);

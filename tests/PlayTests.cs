@@ -45,7 +45,7 @@ public class PlayTests : IClassFixture<PlayRun>
     public PlayTests(PlayRun run) => this.run = run;
 
     internal static GameHost NewHost() =>
-        new GameHost(Path.Combine(Path.GetTempPath(), "drift-tests", Guid.NewGuid().ToString("N")), 44, null, TextWriter.Null);
+        new GameHost(TestWorld.NewDir(), 44, null, TextWriter.Null);
 
     private static void Until(GameHost host, Func<bool> done)
     {
@@ -55,9 +55,7 @@ public class PlayTests : IClassFixture<PlayRun>
 
     internal static string[] Input(string file)
     {
-        var dir = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(dir.FullName, "host", file))) dir = dir.Parent;
-        return File.ReadAllLines(Path.Combine(dir.FullName, "host", file));
+        return File.ReadAllLines(Path.Combine(TestWorld.Root, "host", file));
     }
 
     private static float Num(string screen, string key) =>

@@ -14,16 +14,14 @@ using Xunit;
 public sealed class GameServerProcess : IDisposable
 {
     public readonly string Url;
-    public readonly string ConfigPath = Path.Combine(Path.GetTempPath(), "drift-tests", Guid.NewGuid().ToString("N") + "-ads.json");
+    public readonly string ConfigPath = TestWorld.NewDir() + "-ads.json";
     private readonly Process process;
 
     public GameServerProcess()
     {
-        var root = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(root.FullName, "Game.sln"))) root = root.Parent;
         int port = FreePort();
         Url = "http://127.0.0.1:" + port;
-        var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") { RedirectStandardOutput = true, WorkingDirectory = root.FullName };
+        var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") { RedirectStandardOutput = true, WorkingDirectory = TestWorld.Root };
         foreach (var arg in new[] { "run", "--project", Path.Combine("stubs", "GameServer"), "--", "--port", port.ToString(), "--config", ConfigPath })
             start.ArgumentList.Add(arg);
         process = Process.Start(start);

@@ -8,9 +8,21 @@ using Xunit;
 /// <summary>A fresh stand-in world with its own data folder; Restart keeps the folder, as a phone keeps its data.</summary>
 public static class TestWorld
 {
+    public static string NewDir() => Path.Combine(Path.GetTempPath(), "drift-tests", Guid.NewGuid().ToString("N"));
+
+    /// <summary>The checkout's root folder, where Game.sln stands.</summary>
+    public static readonly string Root = FindRoot();
+
+    private static string FindRoot()
+    {
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(dir.FullName, "Game.sln"))) dir = dir.Parent;
+        return dir.FullName;
+    }
+
     public static string Fresh()
     {
-        var dir = Path.Combine(Path.GetTempPath(), "drift-tests", Guid.NewGuid().ToString("N"));
+        var dir = NewDir();
         Application.persistentDataPath = dir;
         Restart();
         return dir;
