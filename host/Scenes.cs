@@ -389,7 +389,7 @@ namespace Host
                 rewardButtons.Add(button);
             }
             Set(popup, "buttons", rewardButtons);
-            Set(popup, "claimButton", Btn("ClaimButton", go.transform, popup.OKButtonPressed, "Claim"));
+            Set(popup, "claimButton", Btn("ClaimButton", rewardPanel.transform, popup.OKButtonPressed, "Claim"));
             var carPanel = Hidden(Ui("CarUnlockedPanel", go.transform));
             var carGroup = Ui("CarGroup", carPanel.transform);
             Set(popup, "rewardPanel", rewardPanel);

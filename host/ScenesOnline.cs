@@ -30,10 +30,14 @@ namespace Host
             var popup = Hidden(Ui("ChangeNamePopup", go.transform));
             var change = popup.AddComponent<ChangeNameController>();
             Set(board, "_changeNamePopup", popup);
-            Set(board, "_changeNameField", Ui("NameField", popup.transform).AddComponent<TMP_InputField>());
+            var nameField = Ui("NameField", popup.transform).AddComponent<TMP_InputField>();
+            Set(nameField, "m_CharacterLimit", 15);
+            Set(board, "_changeNameField", nameField);
             Btn("OkButton", popup.transform, board.UpdateName, "OK");
             Set(change, "_myBorder", popup.transform);
-            Set(change, "_myInput", Ui("NameInput", popup.transform).AddComponent<InputField>());
+            var nameInput = Ui("NameInput", popup.transform).AddComponent<InputField>();
+            Set(nameInput, "m_CharacterLimit", 15);
+            Set(change, "_myInput", nameInput);
             Set(change, "_myTxtMessage", Txt("Message", popup.transform));
             Set(change, "_myController", board);
             Btn("SendButton", popup.transform, () => change.BtnClick(0), "Send");

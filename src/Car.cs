@@ -205,6 +205,7 @@ public class Car : RGMonoBehaviour
         else if (!isHolding && isAttached)
         {
             Detach(true);
+            MonoSingleton<RoadFactory>.Instance.UpdateActivePin();
         }
     }
 

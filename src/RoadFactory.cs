@@ -414,8 +414,8 @@ public class RoadFactory : MonoSingleton<RoadFactory>
         if (isRoadHigh) road.ChangeSortLayer("OverRoad");
         else road.ChangeSortLayer("Road");
 
-        // Unsubscribed in CarEntered after the first entry, so a pooled piece does not keep a
-        // stale handler.
+        // Unsubscribed in CarEntered after the first entry; a piece the car never entered drops it
+        // in CleanUp when it goes back to the pool.
         road.OnCarEntered += CarEntered;
 
         lastRoad = road.GetEndPoint();

@@ -65,6 +65,7 @@ public abstract class RoadObject : PoolableObject
         // again.
         enterCollider.enabled = true;
         this.gameObject.layer = LayerMask.NameToLayer("Road");
+        OnCarEntered = null;
 
         if (activeRubies != null)
         {

@@ -258,7 +258,9 @@ public class MenuRuleTests
             var host = Start(dir, ("IsNewUser", 1), ("DailyRewardTimestamp", Ago(86400)));
             Assert.Contains("DailyRewardsPopup", host.Execute("screen"));
             host.Execute("tap ClaimButton");
-            host.Execute("wait 4");
+            host.Execute("wait 1");
+            Assert.DoesNotContain("tap ClaimButton", host.Execute("tap ClaimButton"));
+            host.Execute("wait 3");
             Assert.Equal(total += rewards[claim], CarUserDataManager.Instance.Currency);
             Assert.Equal(Math.Min(2, (claim + 1) / 5), DailyRewardsManager.Instance.ClaimedCars);
             Assert.Equal(claim >= 4, Car(3).IsUnlocked);

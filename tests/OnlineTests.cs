@@ -71,5 +71,10 @@ public class OnlineTests : IClassFixture<GameServerProcess>
         screens = Run(false);
         Assert.Contains("\"Change name fail\"", screens[6]);
         Assert.Equal("Ace", PlayerPrefs.GetString("USER_NAME"));
+
+        var host = new GameHost(TestWorld.NewDir(), 44, server.Url, TextWriter.Null);
+        foreach (var line in new[] { "wait 7", "tap LeaderboardButton", "wait 1", "tap ChangeNameButton", "type NameField AVeryLongPlayerName", "tap OkButton", "tap CloseButton", "wait 0.5", "tap LeaderboardButton", "wait 1" })
+            host.Execute(line);
+        Assert.Contains("\"AVeryLongPlayer\"#FFF9A3", host.Execute("screen"));
     }
 }

@@ -240,6 +240,22 @@ public class PlayTests : IClassFixture<PlayRun>
     }
 
     [Fact]
+    public void APieceBehindTheStartThatThePoolHandsOutAgainFiresCarEnteredOnce()
+    {
+        var (factory, roads) = Factory();
+        var car = UnityEngine.Object.FindObjectOfType<Car>();
+        var behindStart = roads.First(r => r.OnCarEntered != null);
+        while (roads[0] == behindStart || !roads.Contains(behindStart))
+        {
+            var next = roads[roads.IndexOf(factory.LastEnteredRoad) + 1];
+            next.OnCarEntered(next, car);
+        }
+        behindStart.OnCarEntered(behindStart, car);
+        Assert.Same(behindStart, factory.LastEnteredRoad);
+        Assert.Equal("Road", LayerMask.LayerToName(behindStart.gameObject.layer));
+    }
+
+    [Fact]
     public void PastTheNextLevelsPointsATransitionStretchOfElevenStraightsRaisesTheLevel()
     {
         var (factory, roads) = Factory();
@@ -294,6 +310,20 @@ public class PlayTests : IClassFixture<PlayRun>
             Assert.False(car.HasActiveRopeConnection);
             Assert.True(perfect == (MonoSingleton<GameManager>.Instance.PerfectStreak == 1), $"{offCentre} off centre, early {early}");
         }
+    }
+
+    [Fact]
+    public void ALateReleaseMovesThePinOnSoTheNextHoldRopesTheTurnAhead()
+    {
+        var (host, car, road) = OnFirstTurn(0f);
+        var factory = MonoSingleton<RoadFactory>.Instance;
+        host.Execute("hold");
+        Until(host, () => factory.LastEnteredRoad == road);
+        Until(host, () => factory.LastEnteredRoad != road);
+        Assert.True(car.HasActiveRopeConnection);
+        host.Execute("release");
+        host.Execute("wait 0.05");
+        Assert.NotSame(road, factory.GetActiveRoad());
     }
 
     [Fact]
