@@ -289,6 +289,8 @@ namespace GarnoNo
             // next recursive share. For example, 100 over 4 gives a first share of 25 ± 12.
             ret[0] += UnityEngine.Random.Range(-half, half + 1);
             val -= ret[0];
+            // Because the remainder can go below the share count, the last shares can grow and the
+            // sum is then not preserved.
             return AddRange(ret, val.Distribute(distAmount - 1));
         }
 
