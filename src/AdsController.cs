@@ -18,9 +18,6 @@ public class AdsController : MonoBehaviour
 	public static event AdsControllerAction OnRewardedVideoClosed;
 	public static event AdsControllerAction OnRewardedVideoFailed;
 
-	[SerializeField]
-	private float bannerRetryDelay = 30f;
-
 	/// <summary>
 	/// True while an interstitial is wanted on screen as soon as one is loaded; clearing it cancels
 	/// a pending show.
@@ -29,8 +26,6 @@ public class AdsController : MonoBehaviour
 	internal bool isLoadedInterstitial = false;
 	internal bool isShowBanner = false;
 	internal bool isShowBannerIron = false;
-
-	private int modeActive;
 
 	void Awake ()
 	{
@@ -47,14 +42,12 @@ public class AdsController : MonoBehaviour
 		if (isLog) {
 			Debug.Log ("GARSADEX_MODE_ACTIVE " + _modeActive);
 		}
-		modeActive = _modeActive;
 	}
 
 	#region Banner
 	public void ShowBanner()
 	{
 		isShowBanner = true;
-		CancelInvoke ("RetryBanner");
 		// A banner already on screen stays; loading again would only replace it.
 		if (!isShowBannerIron && AdsIronSourceScript.instance != null) {
 			AdsIronSourceScript.instance.ShowBanner ();
@@ -65,7 +58,6 @@ public class AdsController : MonoBehaviour
 	{
 		isShowBanner = false;
 		isShowBannerIron = false;
-		CancelInvoke ("RetryBanner");
 		if (AdsIronSourceScript.instance != null) {
 			AdsIronSourceScript.instance.HideBanner ();
 		}
@@ -75,17 +67,6 @@ public class AdsController : MonoBehaviour
 	{
 		if (isLog) {
 			Debug.Log ("GARSADEX_FAIL_BANNER");
-		}
-		if (isShowBanner) {
-			CancelInvoke ("RetryBanner");
-			Invoke ("RetryBanner", bannerRetryDelay);
-		}
-	}
-
-	private void RetryBanner()
-	{
-		if (isShowBanner) {
-			ShowBanner ();
 		}
 	}
 	#endregion

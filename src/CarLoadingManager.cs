@@ -6,7 +6,9 @@ using GarnoNo;
 /// </summary>
 public class CarLoadingManager : LoadingManager
 {
-    public bool IsInitialLoad { get; set; } = true;
+    private bool isInitialLoad = true;
+
+    public bool IsInitialLoad { get { return isInitialLoad; } set { isInitialLoad = value; } }
 
     public new static CarLoadingManager Instance
     {

@@ -240,22 +240,13 @@ public class AdsTests : IClassFixture<AdsRun>
     }
 
     [Fact]
-    public void MarketShowsTheBannerAFailedOneIsRetriedAfterThirtySecondsAndOneArrivingAfterAHideStaysHidden()
+    public void MarketShowsTheBannerAndOneArrivingAfterAHideStaysHidden()
     {
         var host = Started();
         var ads = AdsController.instance;
         ads.HideBanner();
         host.Execute("tap MarketButton");
         host.Execute("wait 0.1");
-        Assert.True(IronSource.IsBannerDisplayed);
-        ads.HideBanner();
-        IronSource.Mode = AdAvailability.NoFill;
-        ads.ShowBanner();
-        host.Execute("wait 1");
-        IronSource.Mode = AdAvailability.Filled;
-        host.Execute("wait 28.9");
-        Assert.False(IronSource.IsBannerDisplayed);
-        host.Execute("wait 0.2");
         Assert.True(IronSource.IsBannerDisplayed);
 
         ads.HideBanner();
