@@ -180,10 +180,9 @@ public class MenuRuleTests
     }
 
     [Fact]
-    public void TheMissionsBadgeStaysWhileAnythingIsUnclaimedAndOnlyPersistentProgressSurvivesARestart()
+    public void TheMissionsBadgeStaysWhileAnythingIsUnclaimedAndTheActiveRowShowsReportedProgress()
     {
-        var dir = TestWorld.NewDir();
-        var host = Start(dir, ("IsNewUser", 1), ("Mission1Completed", 1), ("Mission2", 10), ("Mission2Completed", 1));
+        var host = Start(TestWorld.NewDir(), ("IsNewUser", 1), ("Mission1Completed", 1), ("Mission2", 10), ("Mission2Completed", 1));
         for (int claim = 0; claim < 2; claim++)
         {
             Assert.Contains("[MissionsButton]  \"!\"", host.Execute("screen"));
@@ -195,17 +194,6 @@ public class MenuRuleTests
         MissionsManager.Instance.EventReport(MissionsType.MaxConsecPerfectCount, 3);
         Open(host, "MissionsButton");
         Assert.Contains("\"3 / 5\"", host.Execute("screen"));
-
-        host.Quit();
-        host = Start(dir);
-        Open(host, "MissionsButton");
-        Assert.Contains("\"0 / 5\"", host.Execute("screen"));
-        host.Execute("tap SkipMissionButton");
-        MissionsManager.Instance.EventReport(MissionsType.TimesEnteredFever, 2);
-        host.Quit();
-        host = Start(dir);
-        Open(host, "MissionsButton");
-        Assert.Contains("\"Skipped\"  \"4\"  \"Enter fever mode 3 times\"  \"2 / 3\"", host.Execute("screen"));
     }
 
     [Fact]

@@ -36,6 +36,8 @@ public class OnlineTests : IClassFixture<GameServerProcess>
         Assert.Contains("LoadingBar 34%", screens[1]);
         Assert.Contains("scenes: Managers, GameScene", screens[2]);
         Assert.Equal(Banner, PlayerPrefs.GetString("CONFIG_ADMOB_BANNER"));
+        Assert.Equal(1, BeginScenceController._instance.GetCurrentAdsRate());
+        Assert.Equal(1, PlayerPrefs.GetInt("ADS_RATE"));
 
         Assert.Contains("scenes: Managers, GameScene", Run(false, dir)[2]);
         Assert.Equal(Banner, GameData.Get<string>(AdsAdmobScript.instance, "admobBannerId"));
