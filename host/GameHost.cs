@@ -116,7 +116,7 @@ namespace Host
             var handler = ClickHandler(target);
             var selectable = handler.GetComponent<Selectable>();
             if (selectable != null && !selectable.IsInteractable()) { Print($"tap: {name} is not interactable"); return; }
-            var data = new PointerEventData(EventSystem.current) { position = Finger, pointerPress = handler, button = PointerEventData.InputButton.Left };
+            var data = new PointerEventData(EventSystem.current) { position = Finger, button = PointerEventData.InputButton.Left };
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.Execute(handler, data, ExecuteEvents.pointerClickHandler);

@@ -21,7 +21,6 @@ public static class SdkStandIn
         Facebook.Unity.FB.ResetStandIn();
         UnityEngine.Purchasing.StoreStandIn.Reset();
         Social.ResetStandIn();
-        AndroidJavaObject.ResetStandIn();
         AdCallbacks.Clear();
     }
 }

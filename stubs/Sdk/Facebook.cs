@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK (Facebook.Unity.FB): plain, Init completes at once and app activations are counted; both are logged.
+// Stand-in for the Facebook SDK (Facebook.Unity.FB): plain, Init completes at once; it and app activations are logged.
 namespace Facebook.Unity
 {
     public delegate void InitDelegate();
@@ -11,13 +11,9 @@ namespace Facebook.Unity
 
         public static bool IsInitialized { get; private set; }
 
-        /// <summary>Not SDK API: how many app activations were sent.</summary>
-        public static int ActivationCount { get; private set; }
-
         internal static void ResetStandIn()
         {
             IsInitialized = false;
-            ActivationCount = 0;
         }
 
         public static void Init(InitDelegate onInitComplete = null)
@@ -35,7 +31,6 @@ namespace Facebook.Unity
                 UnityEngine.Debug.LogError("FB.ActivateApp: FB.Init() has not been called");
                 return;
             }
-            ActivationCount++;
             UnityEngine.Debug.Log("Facebook: app activated");
         }
     }

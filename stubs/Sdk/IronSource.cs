@@ -25,7 +25,6 @@ public class IronSource
     public static int InterstitialsShown { get; private set; }
     public static int RewardedVideosShown { get; private set; }
     public static bool IsBannerDisplayed { get; private set; }
-    public static bool IsApplicationPaused { get; private set; }
 
     internal static void ResetStandIn()
     {
@@ -37,7 +36,6 @@ public class IronSource
         InterstitialsShown = 0;
         RewardedVideosShown = 0;
         IsBannerDisplayed = false;
-        IsApplicationPaused = false;
         IronSourceEvents.Clear();
     }
 
@@ -63,19 +61,13 @@ public class IronSource
 
     public void onApplicationPause(bool isPaused)
     {
-        IsApplicationPaused = isPaused;
     }
 
     public void loadInterstitial()
     {
-        if (!IsInitialized(IronSourceAdUnits.INTERSTITIAL))
+        if (!IsInitialized(IronSourceAdUnits.INTERSTITIAL) || Mode == AdAvailability.NoFill)
         {
-            AdCallbacks.Post(() => IronSourceEvents.RaiseInterstitialAdLoadFailed(new IronSourceError(510, "Interstitial is not initialized")));
-            return;
-        }
-        if (Mode == AdAvailability.NoFill)
-        {
-            AdCallbacks.Post(() => IronSourceEvents.RaiseInterstitialAdLoadFailed(new IronSourceError(509, "No ads to show")));
+            AdCallbacks.Post(() => IronSourceEvents.RaiseInterstitialAdLoadFailed(new IronSourceError()));
             return;
         }
         AdCallbacks.Post(() =>
@@ -90,7 +82,7 @@ public class IronSource
     {
         if (!m_InterstitialReady || Mode == AdAvailability.ShowFails)
         {
-            AdCallbacks.Post(() => IronSourceEvents.RaiseInterstitialAdShowFailed(new IronSourceError(520, "No interstitial to show")));
+            AdCallbacks.Post(() => IronSourceEvents.RaiseInterstitialAdShowFailed(new IronSourceError()));
             return;
         }
         m_InterstitialReady = false;
@@ -112,7 +104,7 @@ public class IronSource
         if (!isRewardedVideoAvailable() || Mode == AdAvailability.ShowFails)
         {
             Debug.Log("ironSource: rewarded video failed to show");
-            AdCallbacks.Post(() => IronSourceEvents.RaiseRewardedVideoAdShowFailed(new IronSourceError(509, "No rewarded video to show")));
+            AdCallbacks.Post(() => IronSourceEvents.RaiseRewardedVideoAdShowFailed(new IronSourceError()));
             return;
         }
         RewardedVideosShown++;
@@ -123,7 +115,7 @@ public class IronSource
         if (watched)
         {
             AdCallbacks.Post(IronSourceEvents.RaiseRewardedVideoAdEnded);
-            AdCallbacks.Post(() => IronSourceEvents.RaiseRewardedVideoAdRewarded(new IronSourcePlacement("DefaultRewardedVideo", "Virtual Item", 1)));
+            AdCallbacks.Post(() => IronSourceEvents.RaiseRewardedVideoAdRewarded(new IronSourcePlacement()));
         }
         AdCallbacks.Post(IronSourceEvents.RaiseRewardedVideoAdClosed);
     }
@@ -133,7 +125,7 @@ public class IronSource
     {
         if (!IsInitialized(IronSourceAdUnits.BANNER) || Mode == AdAvailability.NoFill)
         {
-            AdCallbacks.Post(() => IronSourceEvents.RaiseBannerAdLoadFailed(new IronSourceError(606, "No banner to show")));
+            AdCallbacks.Post(() => IronSourceEvents.RaiseBannerAdLoadFailed(new IronSourceError()));
             return;
         }
         AdCallbacks.Post(() =>
@@ -237,16 +229,11 @@ public static class IronSourceAdUnits
 
 public class IronSourceBannerSize
 {
-    public static readonly IronSourceBannerSize SMART_BANNER = new IronSourceBannerSize("SMART");
+    public static readonly IronSourceBannerSize SMART_BANNER = new IronSourceBannerSize();
 
-    private readonly string m_Description;
-
-    private IronSourceBannerSize(string description)
+    private IronSourceBannerSize()
     {
-        m_Description = description;
     }
-
-    public override string ToString() => m_Description;
 }
 
 public enum IronSourceBannerPosition
@@ -256,30 +243,8 @@ public enum IronSourceBannerPosition
 
 public class IronSourceError
 {
-    private readonly int m_Code;
-    private readonly string m_Description;
-
-    public IronSourceError(int errorCode, string errorDescription)
-    {
-        m_Code = errorCode;
-        m_Description = errorDescription;
-    }
-
-    public override string ToString() => m_Code + " : " + m_Description;
 }
 
 public class IronSourcePlacement
 {
-    private readonly string m_PlacementName;
-    private readonly string m_RewardName;
-    private readonly int m_RewardAmount;
-
-    public IronSourcePlacement(string placementName, string rewardName, int rewardAmount)
-    {
-        m_PlacementName = placementName;
-        m_RewardName = rewardName;
-        m_RewardAmount = rewardAmount;
-    }
-
-    public override string ToString() => m_PlacementName + " : " + m_RewardName + " : " + m_RewardAmount;
 }

@@ -210,7 +210,6 @@ namespace UnityEngine.Purchasing
     public static class StoreStandIn
     {
         private static readonly Dictionary<string, int> s_Approvals = new Dictionary<string, int>();
-        private static readonly List<string> s_Purchased = new List<string>();
 
         public static void ApprovePurchase(string productId)
         {
@@ -221,7 +220,6 @@ namespace UnityEngine.Purchasing
         internal static void Reset()
         {
             s_Approvals.Clear();
-            s_Purchased.Clear();
         }
 
         internal static bool TakeApproval(string productId)
@@ -229,7 +227,6 @@ namespace UnityEngine.Purchasing
             if (!s_Approvals.TryGetValue(productId, out int count) || count == 0) return false;
             if (count == 1) s_Approvals.Remove(productId);
             else s_Approvals[productId] = count - 1;
-            s_Purchased.Add(productId);
             return true;
         }
     }

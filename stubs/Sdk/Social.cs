@@ -1,13 +1,11 @@
-// Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms: plain, nobody signs in here, so the local user is not authenticated and reported scores are refused (and recorded).
+// Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms (its ILocalUser only holds the namespace the game imports): plain, nobody signs in here, so reported scores are refused (and recorded).
 using System;
 using System.Collections.Generic;
-using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        bool authenticated { get; }
     }
 }
 
@@ -15,15 +13,7 @@ namespace UnityEngine
 {
     public static class Social
     {
-        private sealed class LocalUser : ILocalUser
-        {
-            public bool authenticated => false;
-        }
-
-        private static readonly ILocalUser s_LocalUser = new LocalUser();
         private static readonly List<KeyValuePair<string, long>> s_ReportedScores = new List<KeyValuePair<string, long>>();
-
-        public static ILocalUser localUser => s_LocalUser;
 
         /// <summary>Not Unity API: each score the game tried to report, by leaderboard id.</summary>
         public static IReadOnlyList<KeyValuePair<string, long>> ReportedScores => s_ReportedScores;
@@ -33,7 +23,7 @@ namespace UnityEngine
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
             s_ReportedScores.Add(new KeyValuePair<string, long>(board, score));
-            callback?.Invoke(localUser.authenticated);
+            callback?.Invoke(false);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Tenjin SDK's BaseTenjin and AndroidTenjin (the static Tenjin is the game's own, in src/): plain, connections and sent events are recorded and logged.
+// Stand-in for the Tenjin SDK's BaseTenjin and AndroidTenjin (the static Tenjin is the game's own, in src/): plain, connections are logged, sent events recorded and logged.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,9 +6,6 @@ public abstract class BaseTenjin : MonoBehaviour
 {
     private readonly List<string> m_SentEvents = new List<string>();
     private string m_ApiKey;
-
-    /// <summary>Not SDK API: how many times Connect reached Tenjin.</summary>
-    public int ConnectCount { get; private set; }
 
     /// <summary>Not SDK API: the event names sent, in order.</summary>
     public IReadOnlyList<string> SentEvents => m_SentEvents;
@@ -30,7 +27,6 @@ public abstract class BaseTenjin : MonoBehaviour
             Debug.LogWarning("Tenjin: Connect before Init");
             return;
         }
-        ConnectCount++;
         Debug.Log("Tenjin: connected");
     }
 

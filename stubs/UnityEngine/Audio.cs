@@ -15,7 +15,6 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         private int m_Samples;
-        private int m_Channels;
         private int m_Frequency;
 
         private AudioClip() { }
@@ -28,7 +27,7 @@ namespace UnityEngine
             if (lengthSamples <= 0) throw new System.ArgumentException("Length of created clip must be larger than 0");
             if (channels <= 0) throw new System.ArgumentException("Number of channels in created clip must be greater than 0");
             if (frequency <= 0) throw new System.ArgumentException("Frequency in created clip must be greater than 0");
-            return new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+            return new AudioClip { name = name, m_Samples = lengthSamples, m_Frequency = frequency };
         }
     }
 
@@ -37,7 +36,6 @@ namespace UnityEngine
         [SerializeField] private AudioClip m_Clip;
         [SerializeField] private AudioMixerGroup m_OutputAudioMixerGroup;
         [SerializeField] private float m_Volume = 1f;
-        [SerializeField] private float m_Pitch = 1f;
         [SerializeField] private bool m_Loop;
         [SerializeField] private bool m_Mute;
         [SerializeField] private bool m_PlayOnAwake = true;
@@ -46,8 +44,6 @@ namespace UnityEngine
         private bool m_Paused;
         private float m_StartTime;
         private float m_PausedPosition;
-        private AudioClip m_OneShotClip;
-        private float m_OneShotEnd;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public AudioMixerGroup outputAudioMixerGroup { get => m_OutputAudioMixerGroup; set => m_OutputAudioMixerGroup = value; }
@@ -60,12 +56,9 @@ namespace UnityEngine
         {
             get
             {
-                if (!isActiveAndEnabled) return false;
-                if (m_OneShotClip != null && Time.time < m_OneShotEnd) return true;
-                if (!m_Playing || m_Paused || m_Clip == null) return false;
+                if (!isActiveAndEnabled || !m_Playing || m_Paused || m_Clip == null) return false;
                 if (m_Loop) return true;
-                if (m_Pitch == 0f) return true;
-                return Time.time - m_StartTime < m_Clip.length / Mathf.Abs(m_Pitch);
+                return Time.time - m_StartTime < m_Clip.length;
             }
         }
 
@@ -74,7 +67,8 @@ namespace UnityEngine
             if (!isActiveAndEnabled) return;
             if (m_Paused && m_Playing)
             {
-                UnPause();
+                m_Paused = false;
+                m_StartTime = Time.time - m_PausedPosition;
                 return;
             }
             m_Playing = m_Clip != null;
@@ -86,21 +80,13 @@ namespace UnityEngine
         {
             m_Playing = false;
             m_Paused = false;
-            m_OneShotClip = null;
         }
 
         public void Pause()
         {
             if (!m_Playing || m_Paused) return;
-            m_PausedPosition = Mathf.Abs(m_Pitch) > 0f ? (Time.time - m_StartTime) * Mathf.Abs(m_Pitch) : 0f;
+            m_PausedPosition = Time.time - m_StartTime;
             m_Paused = true;
-        }
-
-        public void UnPause()
-        {
-            if (!m_Paused) return;
-            m_Paused = false;
-            m_StartTime = Time.time - (Mathf.Abs(m_Pitch) > 0f ? m_PausedPosition / Mathf.Abs(m_Pitch) : 0f);
         }
 
         private void OnEnable()

@@ -282,13 +282,11 @@ namespace UnityEngine
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         private object waitingOn;
         private float resumeAt;
-        internal IEnumerator Root { get; }
         public bool IsDone { get; private set; }
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            Root = routine;
             stack.Push(routine);
         }
 
@@ -316,7 +314,6 @@ namespace UnityEngine
                 case WaitForSeconds _: return Time.time >= resumeAt;
                 case Coroutine c: return c.IsDone;
                 case CustomYieldInstruction y: return !y.keepWaiting;
-                case AsyncOperation op: return op.isDone;
                 default: return true;
             }
         }
@@ -357,36 +354,26 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
     }
-    public class AsyncOperation : YieldInstruction
-    {
-        internal Action onDone;
-        public bool isDone { get; internal set; }
-        public event Action<AsyncOperation> completed;
-        internal void Complete() { isDone = true; onDone?.Invoke(); completed?.Invoke(this); }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public static class Time
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
-        private static float levelLoadTime;
 
         internal static void Advance(float dt)
         {
             frameCount++;
             unscaledDeltaTime = dt;
-            unscaledTime += dt;
             deltaTime = dt * timeScale;
             fixedDeltaTime = deltaTime;
             time += deltaTime;
         }
-        internal static void LevelLoaded() => levelLoadTime = time;
-        internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0f; frameCount = 0; timeScale = 1f; }
+        internal static void Reset() { time = deltaTime = unscaledDeltaTime = 0f; frameCount = 0; timeScale = 1f; }
     }
 }
 
@@ -399,7 +386,6 @@ namespace UnityEngine.SceneManagement
         internal const int DontDestroyHandle = -1;
         public int handle { get; internal set; }
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
         public bool isLoaded => handle != 0 && SceneManager.IsLoaded(handle);
         public bool IsValid() => handle != 0;
         internal static GameObject[] Engine_RootsAll(int h) => Engine.LiveObjects().Where(g => g.transform.parent == null && g.sceneHandle == h).ToArray();
@@ -413,12 +399,9 @@ namespace UnityEngine.SceneManagement
     {
         private static readonly List<(string name, Action build)> registered = new List<(string, Action)>();
         private static readonly List<Scene> loaded = new List<Scene>();
-        private static readonly List<(int index, LoadSceneMode mode, AsyncOperation op)> pending = new List<(int, LoadSceneMode, AsyncOperation)>();
+        private static readonly List<(int index, LoadSceneMode mode)> pending = new List<(int, LoadSceneMode)>();
         private static int nextHandle = 1;
         private static Scene active;
-
-        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded;
 
         /// <summary>Not Unity API: adds a scene to the build list; its index is its place in the list.</summary>
         public static void RegisterScene(string name, Action build) => registered.Add((name, build));
@@ -443,21 +426,17 @@ namespace UnityEngine.SceneManagement
             return i;
         }
 
-        private static AsyncOperation Queue(int index, LoadSceneMode mode)
+        private static void Queue(int index, LoadSceneMode mode)
         {
-            var op = new AsyncOperation();
-            if (index < 0 || index >= registered.Count) return null;
-            pending.Add((index, mode, op));
-            return op;
+            if (index < 0 || index >= registered.Count) return;
+            pending.Add((index, mode));
         }
 
         private static AsyncOperation Unload(Scene scene)
         {
-            var op = new AsyncOperation();
             if (!scene.IsValid() || !loaded.Contains(scene)) return null;
             DestroyScene(scene);
-            op.Complete();
-            return op;
+            return new AsyncOperation();
         }
 
         private static void DestroyScene(Scene scene)
@@ -465,26 +444,22 @@ namespace UnityEngine.SceneManagement
             foreach (var root in Scene.Engine_RootsAll(scene.handle)) Object.DestroyImmediate(root);
             loaded.Remove(scene);
             if (active == scene) active = loaded.FirstOrDefault();
-            sceneUnloaded?.Invoke(scene);
         }
 
         internal static void ProcessPending()
         {
             while (pending.Count > 0)
             {
-                var (index, mode, op) = pending[0];
+                var (index, mode) = pending[0];
                 pending.RemoveAt(0);
                 if (mode == LoadSceneMode.Single)
                     foreach (var s in loaded.ToArray()) DestroyScene(s);
-                var scene = new Scene { handle = nextHandle++, name = registered[index].name, buildIndex = index };
+                var scene = new Scene { handle = nextHandle++, name = registered[index].name };
                 loaded.Add(scene);
                 var previous = active;
                 active = scene;
                 Engine.Build(registered[index].build);
                 if (mode == LoadSceneMode.Additive && previous.IsValid() && loaded.Contains(previous)) active = previous;
-                Time.LevelLoaded();
-                op.Complete();
-                sceneLoaded?.Invoke(scene, mode);
             }
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's 2D physics: colliders whose overlaps send OnTriggerEnter2D/Exit2D (and OnCollisionEnter2D/Exit2D), bodies moved by their velocity; no solver, nothing pushes back.
+// Stand-in for Unity's 2D physics: colliders whose overlaps with a trigger send OnTriggerEnter2D/Exit2D, bodies moved by their velocity; no solver, nothing pushes back.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -86,17 +86,11 @@ namespace UnityEngine
     {
     }
 
-    public class Collision2D
-    {
-        public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-    }
-
     public static class Physics2D
     {
         private static readonly List<Collider2D> colliders = new List<Collider2D>();
         private static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
-        private static readonly Dictionary<(Collider2D, Collider2D), bool> contacts = new Dictionary<(Collider2D, Collider2D), bool>();
+        private static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
@@ -115,44 +109,30 @@ namespace UnityEngine
             foreach (var rb in Object.FindObjectsOfType<Rigidbody2D>()) rb.Integrate(dt);
             var live = colliders.Where(c => c.isActiveAndEnabled).ToArray();
             var moving = live.Where(c => c.attachedRigidbody != null).ToArray();
-            var now = new Dictionary<(Collider2D, Collider2D), bool>();
+            var now = new HashSet<(Collider2D, Collider2D)>();
             foreach (var a in moving)
                 foreach (var b in live)
                 {
                     if (a == b || (b.attachedRigidbody != null && b.attachedRigidbody == a.attachedRigidbody)) continue;
-                    if (b.attachedRigidbody != null && now.ContainsKey((b, a))) continue;
+                    if (!a.isTrigger && !b.isTrigger) continue;
+                    if (b.attachedRigidbody != null && now.Contains((b, a))) continue;
                     if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
-                    if (Touch(a, b)) now[(a, b)] = a.isTrigger || b.isTrigger;
+                    if (Touch(a, b)) now.Add((a, b));
                 }
-            foreach (var pair in contacts.Keys.ToArray())
+            foreach (var pair in contacts.ToArray())
             {
-                if (now.ContainsKey(pair)) continue;
-                bool trigger = contacts[pair];
+                if (now.Contains(pair)) continue;
                 contacts.Remove(pair);
-                if (pair.Item1 && pair.Item2) Send(pair.Item1, pair.Item2, trigger, false);
+                if (pair.Item1 && pair.Item2) Send(pair.Item1, pair.Item2, "OnTriggerExit2D");
             }
             foreach (var pair in now)
-            {
-                if (contacts.ContainsKey(pair.Key)) continue;
-                contacts[pair.Key] = pair.Value;
-                Send(pair.Key.Item1, pair.Key.Item2, pair.Value, true);
-            }
+                if (contacts.Add(pair)) Send(pair.Item1, pair.Item2, "OnTriggerEnter2D");
         }
 
-        private static void Send(Collider2D a, Collider2D b, bool trigger, bool enter)
+        private static void Send(Collider2D a, Collider2D b, string message)
         {
-            if (trigger)
-            {
-                var msg = enter ? "OnTriggerEnter2D" : "OnTriggerExit2D";
-                Deliver(a, msg, b);
-                if (a && b) Deliver(b, msg, a);
-            }
-            else
-            {
-                var msg = enter ? "OnCollisionEnter2D" : "OnCollisionExit2D";
-                Deliver(a, msg, new Collision2D { collider = b, otherCollider = a });
-                if (a && b) Deliver(b, msg, new Collision2D { collider = a, otherCollider = b });
-            }
+            Deliver(a, message, b);
+            if (a && b) Deliver(b, message, a);
         }
 
         private static void Deliver(Collider2D c, string message, object arg)

@@ -1,5 +1,4 @@
-// Stand-in for Unity's renderers (Renderer, SpriteRenderer, LineRenderer, TrailRenderer, MeshRenderer, MeshFilter, Mesh, Material, SortingLayer, Gradient), plain: they hold their values, nothing is drawn.
-using System;
+// Stand-in for Unity's renderers (Renderer, SpriteRenderer, TrailRenderer, MeshRenderer, MeshFilter, Mesh, Material, SortingLayer), plain: they hold their values, nothing is drawn.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -144,123 +143,21 @@ namespace UnityEngine
         }
     }
 
-    public enum GradientMode { Blend = 0, Fixed = 1 }
-
-    [Serializable]
-    public struct GradientColorKey
-    {
-        public Color color;
-        public float time;
-
-        public GradientColorKey(Color col, float time)
-        {
-            color = col;
-            this.time = time;
-        }
-    }
-
-    [Serializable]
-    public struct GradientAlphaKey
-    {
-        public float alpha;
-        public float time;
-
-        public GradientAlphaKey(float alpha, float time)
-        {
-            this.alpha = alpha;
-            this.time = time;
-        }
-    }
-
-    [Serializable]
-    public class Gradient
-    {
-        [SerializeField] private GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
-        [SerializeField] private GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-
-        public GradientMode mode { get; set; } = GradientMode.Blend;
-
-        public GradientColorKey[] colorKeys
-        {
-            get => (GradientColorKey[])m_ColorKeys.Clone();
-            set => m_ColorKeys = Sorted(value, k => k.time);
-        }
-
-        public GradientAlphaKey[] alphaKeys
-        {
-            get => (GradientAlphaKey[])m_AlphaKeys.Clone();
-            set => m_AlphaKeys = Sorted(value, k => k.time);
-        }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
-
-        public Color Evaluate(float time)
-        {
-            var c = EvaluateKeys(m_ColorKeys, time, k => k.time, k => k.color, Color.Lerp, Color.white);
-            c.a = EvaluateKeys(m_AlphaKeys, time, k => k.time, k => k.alpha, Mathf.Lerp, 1f);
-            return c;
-        }
-
-        private TValue EvaluateKeys<TKey, TValue>(TKey[] keys, float time, Func<TKey, float> timeOf, Func<TKey, TValue> valueOf, Func<TValue, TValue, float, TValue> lerp, TValue fallback)
-        {
-            if (keys == null || keys.Length == 0) return fallback;
-            if (time <= timeOf(keys[0])) return valueOf(keys[0]);
-            for (int i = 1; i < keys.Length; i++)
-            {
-                if (time > timeOf(keys[i])) continue;
-                if (mode == GradientMode.Fixed) return valueOf(keys[i]);
-                float span = timeOf(keys[i]) - timeOf(keys[i - 1]);
-                float t = span > 0f ? (time - timeOf(keys[i - 1])) / span : 1f;
-                return lerp(valueOf(keys[i - 1]), valueOf(keys[i]), t);
-            }
-            return valueOf(keys[keys.Length - 1]);
-        }
-
-        private static T[] Sorted<T>(T[] keys, Func<T, float> timeOf)
-        {
-            var copy = keys != null ? (T[])keys.Clone() : new T[0];
-            Array.Sort(copy, (a, b) => timeOf(a).CompareTo(timeOf(b)));
-            return copy;
-        }
-    }
-
-    /// <summary>A trail samples its object's position whenever it is read while emitting, and forgets points older than time.</summary>
+    /// <summary>A trail holds its values; nothing is drawn, so Clear has nothing to forget.</summary>
     public sealed class TrailRenderer : Renderer
     {
         [SerializeField] private float m_Time = 5f;
         [SerializeField] private bool m_Emitting = true;
-        [SerializeField] private Gradient m_ColorGradient = new Gradient();
-
-        private readonly List<Vector3> m_Points = new List<Vector3>();
-        private readonly List<float> m_PointTimes = new List<float>();
+        [SerializeField] private Color m_StartColor = Color.white;
+        [SerializeField] private Color m_EndColor = Color.white;
 
         public float time { get => m_Time; set => m_Time = value; }
         public bool emitting { get => m_Emitting; set => m_Emitting = value; }
-        public Color startColor { get => m_ColorGradient.Evaluate(0f); set => m_ColorGradient = GradientCopy.WithEnd(m_ColorGradient, value, true); }
-        public Color endColor { get => m_ColorGradient.Evaluate(1f); set => m_ColorGradient = GradientCopy.WithEnd(m_ColorGradient, value, false); }
+        public Color startColor { get => m_StartColor; set => m_StartColor = value; }
+        public Color endColor { get => m_EndColor; set => m_EndColor = value; }
 
         public void Clear()
         {
-            m_Points.Clear();
-            m_PointTimes.Clear();
-        }
-    }
-
-    internal static class GradientCopy
-    {
-        internal static Gradient WithEnd(Gradient source, Color color, bool start)
-        {
-            var startColor = start ? color : source.Evaluate(0f);
-            var endColor = start ? source.Evaluate(1f) : color;
-            var gradient = new Gradient { mode = source.mode };
-            gradient.SetKeys(
-                new[] { new GradientColorKey(startColor, 0f), new GradientColorKey(endColor, 1f) },
-                new[] { new GradientAlphaKey(startColor.a, 0f), new GradientAlphaKey(endColor.a, 1f) });
-            return gradient;
         }
     }
 }

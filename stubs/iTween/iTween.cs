@@ -504,21 +504,12 @@ public class iTween : MonoBehaviour
         switch (ease)
         {
             case EaseType.easeInQuad: return t * t;
-            case EaseType.easeOutQuad: return 1f - (1f - t) * (1f - t);
             case EaseType.easeInOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-            case EaseType.easeInCubic: return t * t * t;
-            case EaseType.easeOutCubic: return 1f - MathF.Pow(1f - t, 3f);
             case EaseType.easeInOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - 4f * MathF.Pow(1f - t, 3f);
-            case EaseType.easeInQuart: return MathF.Pow(t, 4f);
-            case EaseType.easeOutQuart: return 1f - MathF.Pow(1f - t, 4f);
             case EaseType.easeInOutQuart: return t < 0.5f ? 8f * MathF.Pow(t, 4f) : 1f - 8f * MathF.Pow(1f - t, 4f);
-            case EaseType.easeInQuint: return MathF.Pow(t, 5f);
-            case EaseType.easeOutQuint: return 1f - MathF.Pow(1f - t, 5f);
-            case EaseType.easeInOutQuint: return t < 0.5f ? 16f * MathF.Pow(t, 5f) : 1f - 16f * MathF.Pow(1f - t, 5f);
             case EaseType.easeInSine: return 1f - MathF.Cos(t * halfPi);
             case EaseType.easeOutSine: return MathF.Sin(t * halfPi);
             case EaseType.easeInOutSine: return (1f - MathF.Cos(t * MathF.PI)) / 2f;
-            case EaseType.easeInExpo: return t <= 0f ? 0f : MathF.Pow(2f, 10f * (t - 1f));
             case EaseType.easeOutExpo: return t >= 1f ? 1f : 1f - MathF.Pow(2f, -10f * t);
             case EaseType.easeInOutExpo:
                 if (t <= 0f) return 0f;
@@ -526,14 +517,6 @@ public class iTween : MonoBehaviour
                 return t < 0.5f ? MathF.Pow(2f, 20f * t - 10f) / 2f : (2f - MathF.Pow(2f, -20f * t + 10f)) / 2f;
             case EaseType.easeInCirc: return 1f - MathF.Sqrt(MathF.Max(0f, 1f - t * t));
             case EaseType.easeOutCirc: return MathF.Sqrt(MathF.Max(0f, 1f - (t - 1f) * (t - 1f)));
-            case EaseType.easeInOutCirc:
-                return t < 0.5f
-                    ? (1f - MathF.Sqrt(MathF.Max(0f, 1f - 4f * t * t))) / 2f
-                    : (MathF.Sqrt(MathF.Max(0f, 1f - (2f * t - 2f) * (2f * t - 2f))) + 1f) / 2f;
-            case EaseType.spring: return 1f - MathF.Cos(t * MathF.PI * 4.5f) * MathF.Pow(1f - t, 2.2f);
-            case EaseType.easeInBounce: return 1f - BounceOut(1f - t);
-            case EaseType.easeOutBounce: return BounceOut(t);
-            case EaseType.easeInOutBounce: return t < 0.5f ? (1f - BounceOut(1f - 2f * t)) / 2f : (1f + BounceOut(2f * t - 1f)) / 2f;
             case EaseType.easeInBack: return t * t * ((back + 1f) * t - back);
             case EaseType.easeOutBack: return 1f + (t - 1f) * (t - 1f) * ((back + 1f) * (t - 1f) + back);
             case EaseType.easeInOutBack:
@@ -543,43 +526,10 @@ public class iTween : MonoBehaviour
                     ? 2f * t * 2f * t * ((s + 1f) * 2f * t - s) / 2f
                     : ((2f * t - 2f) * (2f * t - 2f) * ((s + 1f) * (2f * t - 2f) + s) + 2f) / 2f;
             }
-            case EaseType.easeInElastic:
-                if (t <= 0f || t >= 1f) return t <= 0f ? 0f : 1f;
-                return -MathF.Pow(2f, 10f * (t - 1f)) * MathF.Sin((t - 1.075f) * 2f * MathF.PI / 0.3f);
             case EaseType.easeOutElastic:
                 if (t <= 0f || t >= 1f) return t <= 0f ? 0f : 1f;
                 return MathF.Pow(2f, -10f * t) * MathF.Sin((t - 0.075f) * 2f * MathF.PI / 0.3f) + 1f;
-            case EaseType.easeInOutElastic:
-            {
-                if (t <= 0f || t >= 1f) return t <= 0f ? 0f : 1f;
-                const float p = 0.45f;
-                float u = 2f * t - 1f;
-                float wave = MathF.Sin((u - p / 4f) * 2f * MathF.PI / p);
-                return u < 0f ? -0.5f * MathF.Pow(2f, 10f * u) * wave : 0.5f * MathF.Pow(2f, -10f * u) * wave + 1f;
-            }
-            case EaseType.punch:
-                if (t <= 0f || t >= 1f) return 0f;
-                return MathF.Pow(2f, -10f * t) * MathF.Sin(t * 2f * MathF.PI / 0.3f);
             default: return t;
         }
-    }
-
-    private static float BounceOut(float t)
-    {
-        const float n = 7.5625f;
-        const float d = 2.75f;
-        if (t < 1f / d) return n * t * t;
-        if (t < 2f / d)
-        {
-            t -= 1.5f / d;
-            return n * t * t + 0.75f;
-        }
-        if (t < 2.5f / d)
-        {
-            t -= 2.25f / d;
-            return n * t * t + 0.9375f;
-        }
-        t -= 2.625f / d;
-        return n * t * t + 0.984375f;
     }
 }

@@ -5,26 +5,16 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
-        protected virtual void Awake() { }
         protected virtual void OnEnable() { }
-        protected virtual void Start() { }
         protected virtual void OnDisable() { }
-        protected virtual void OnDestroy() { }
 
         public virtual bool IsActive() => isActiveAndEnabled;
     }
 
-    public abstract class AbstractEventData
+    public class BaseEventData
     {
-    }
-
-    public class BaseEventData : AbstractEventData
-    {
-        private readonly EventSystem m_EventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            m_EventSystem = eventSystem;
         }
     }
 
@@ -34,36 +24,16 @@ namespace UnityEngine.EventSystems
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
-            eligibleForClick = false;
-            pointerId = -1;
-            position = Vector2.zero;
-            delta = Vector2.zero;
-            pressPosition = Vector2.zero;
-            clickTime = 0f;
-            clickCount = 0;
-            dragging = false;
-            useDragThreshold = true;
-            button = InputButton.Left;
         }
 
-        public GameObject pointerPress { get; set; }
-        public bool eligibleForClick { get; set; }
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public float clickTime { get; set; }
-        public int clickCount { get; set; }
-        public bool useDragThreshold { get; set; }
-        public bool dragging { get; set; }
         public InputButton button { get; set; }
     }
 
     public class EventSystem : UIBehaviour
     {
         private static readonly List<EventSystem> m_EventSystems = new List<EventSystem>();
-
-        [SerializeField] private GameObject m_FirstSelected;
 
         private GameObject m_CurrentSelected;
         private bool m_SelectionGuard;
@@ -75,15 +45,6 @@ namespace UnityEngine.EventSystems
             {
                 m_EventSystems.RemoveAll(e => e == null);
                 return m_EventSystems.Count > 0 ? m_EventSystems[0] : null;
-            }
-            set
-            {
-                int index = m_EventSystems.IndexOf(value);
-                if (index >= 0)
-                {
-                    m_EventSystems.RemoveAt(index);
-                    m_EventSystems.Insert(0, value);
-                }
             }
         }
 
@@ -135,18 +96,10 @@ namespace UnityEngine.EventSystems
             m_EventSystems.Add(this);
         }
 
-        protected override void Start()
-        {
-            base.Start();
-            if (m_CurrentSelected == null && m_FirstSelected != null) SetSelectedGameObject(m_FirstSelected);
-        }
-
         protected override void OnDisable()
         {
             m_EventSystems.Remove(this);
             base.OnDisable();
         }
-
-        public override string ToString() => "<b>Selected:</b>" + currentSelectedGameObject;
     }
 }
