@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator, AnimatorStateInfo and StateMachineBehaviour, plain: keeps its parameters, and a trigger or Play enters a state that ends after stateLength seconds, calling the attached StateMachineBehaviours; no animation is evaluated.
+// Stand-in for Unity's Animator, AnimatorStateInfo and StateMachineBehaviour, plain: keeps its parameters, and a trigger enters a state that ends after stateLength seconds, calling the attached StateMachineBehaviours' OnStateExit; no animation is evaluated.
 using System;
 using System.Collections.Generic;
 
@@ -6,17 +6,10 @@ namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        internal int m_Name;
-        internal int m_Path;
-        internal float m_NormalizedTime;
-        internal float m_Length;
-        internal float m_Speed;
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {
-        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
@@ -32,33 +25,20 @@ namespace UnityEngine
             public float value;
         }
 
-        /// <summary>Stand-in only: the state machine behaviours the host attaches; each state entered and left calls them.</summary>
+        /// <summary>Stand-in only: the state machine behaviours the host attaches; each state left calls them.</summary>
         public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
 
-        /// <summary>Stand-in only: how long, in seconds at speed 1, every state lasts before it ends.</summary>
+        /// <summary>Stand-in only: how long, in seconds, every state lasts before it ends.</summary>
         public float stateLength = 1f;
 
-        [SerializeField] private float m_Speed = 1f;
         [SerializeField] private List<Parameter> m_Parameters = new List<Parameter>();
 
         private string m_CurrentState;
         private float m_StateTime;
         private bool m_InState;
 
-        /// <summary>Stand-in only: the name of the state being played (the trigger or state that entered it), null when idle.</summary>
+        /// <summary>Stand-in only: the name of the state being played (the trigger that entered it), null when idle.</summary>
         public string currentStateName => m_InState ? m_CurrentState : null;
-
-        public static int StringToHash(string name) => name == null ? 0 : StableHash(name);
-
-        private static int StableHash(string s)
-        {
-            unchecked
-            {
-                int hash = (int)2166136261;
-                foreach (char c in s) hash = (hash ^ c) * 16777619;
-                return hash;
-            }
-        }
 
         private Parameter Find(string name, AnimatorControllerParameterType type, bool create)
         {
@@ -83,43 +63,22 @@ namespace UnityEngine
             var p = Find(name, AnimatorControllerParameterType.Trigger, false);
             if (p == null || p.value == 0f) return;
             p.value = 0f;
-            EnterState(name, 0f);
+            EnterState(name);
         }
 
-        private AnimatorStateInfo CurrentStateInfo()
-        {
-            if (!m_InState) return new AnimatorStateInfo { m_Speed = m_Speed };
-            return new AnimatorStateInfo
-            {
-                m_Name = StringToHash(m_CurrentState),
-                m_Path = StringToHash("Base Layer." + m_CurrentState),
-                m_NormalizedTime = stateLength > 0f ? m_StateTime / stateLength : 1f,
-                m_Length = stateLength,
-                m_Speed = m_Speed
-            };
-        }
-
-        private void EnterState(string stateName, float startTime)
+        private void EnterState(string stateName)
         {
             if (m_InState) ExitState();
             m_CurrentState = stateName;
-            m_StateTime = startTime;
+            m_StateTime = 0f;
             m_InState = true;
-            var info = CurrentStateInfo();
-            foreach (var b in behaviours.ToArray())
-            {
-                if (b != null) b.OnStateEnter(this, info, 0);
-                if (!m_InState || m_CurrentState != stateName) return;
-            }
         }
 
         private void ExitState()
         {
-            var info = CurrentStateInfo();
-            info.m_NormalizedTime = Mathf.Max(1f, info.m_NormalizedTime);
             m_InState = false;
             foreach (var b in behaviours.ToArray())
-                if (b != null) b.OnStateExit(this, info, 0);
+                if (b != null) b.OnStateExit(this, new AnimatorStateInfo(), 0);
         }
 
         private void Update()
@@ -134,15 +93,8 @@ namespace UnityEngine
             }
 
             if (!m_InState) return;
-            m_StateTime += Time.deltaTime * m_Speed;
-            if (m_StateTime >= stateLength)
-            {
-                ExitState();
-                return;
-            }
-            var info = CurrentStateInfo();
-            foreach (var b in behaviours.ToArray())
-                if (b != null) b.OnStateUpdate(this, info, 0);
+            m_StateTime += Time.deltaTime;
+            if (m_StateTime >= stateLength) ExitState();
         }
 
         private void OnDisable()

@@ -4,7 +4,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force, Impulse }
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
     public struct LayerMask
@@ -41,10 +40,8 @@ namespace UnityEngine
     public class EdgeCollider2D : Collider2D
     {
         public Vector2[] points { get; set; } = new Vector2[0];
-        public float edgeRadius { get; set; }
         internal override IList<Vector2> WorldPoints() => points.Select(World).ToArray();
         internal override bool Closed => false;
-        internal override float Radius => edgeRadius;
     }
 
     public class Rigidbody2D : Component
@@ -52,22 +49,16 @@ namespace UnityEngine
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
         public float gravityScale { get; set; } = 1f;
-        public float mass { get; set; } = 1f;
-        public float drag { get; set; }
-        public bool simulated { get; set; } = true;
-        public bool freezeRotation { get; set; }
         public RigidbodyType2D bodyType { get; set; }
         public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
-        public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force / mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f);
+        public void AddForce(Vector2 force) => velocity += force * Time.fixedDeltaTime;
 
         internal void Integrate(float dt)
         {
-            if (!simulated || bodyType != RigidbodyType2D.Dynamic) return;
+            if (bodyType != RigidbodyType2D.Dynamic) return;
             velocity += Physics2D.gravity * gravityScale * dt;
-            if (drag > 0f) velocity *= Mathf.Clamp01(1f - drag * dt);
             transform.position += (Vector3)(velocity * dt);
-            if (!freezeRotation && angularVelocity != 0f) transform.Rotate(0f, 0f, angularVelocity * dt);
+            if (angularVelocity != 0f) transform.Rotate(0f, 0f, angularVelocity * dt);
         }
     }
 

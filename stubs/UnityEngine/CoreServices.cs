@@ -104,7 +104,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum KeyCode
@@ -147,7 +146,7 @@ namespace UnityEngine
             if (held || upFrame == Time.frameCount)
             {
                 var phase = downFrame == Time.frameCount ? TouchPhase.Began : !held ? TouchPhase.Ended : pointer == lastPointer ? TouchPhase.Stationary : TouchPhase.Moved;
-                touchArray = new[] { new Touch { fingerId = 0, position = pointer, deltaPosition = pointer - lastPointer, phase = phase, tapCount = 1 } };
+                touchArray = new[] { new Touch { fingerId = 0, position = pointer, deltaPosition = pointer - lastPointer, phase = phase } };
             }
             else touchArray = new Touch[0];
         }

@@ -24,7 +24,6 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        private TextureFormat m_Format;
         private Color32[] m_Pixels;
         private byte[] m_LoadedPng;
 
@@ -35,7 +34,6 @@ namespace UnityEngine
             if (width < 0 || height < 0) throw new ArgumentException("Texture dimensions must not be negative");
             base.width = width;
             base.height = height;
-            m_Format = textureFormat;
             name = "";
         }
 
@@ -90,14 +88,12 @@ namespace UnityEngine
             if (ImageHeader.TryReadPng(data, out w, out h))
             {
                 Reinitialize(w, h);
-                m_Format = TextureFormat.RGBA32;
                 m_LoadedPng = (byte[])data.Clone();
                 return true;
             }
             if (ImageHeader.TryReadJpeg(data, out w, out h))
             {
                 Reinitialize(w, h);
-                m_Format = TextureFormat.RGB24;
                 return true;
             }
             return false;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Rect, Ray, Bounds, Keyframe and AnimationCurve (Unity's geometry and curve values), plain with Unity's semantics.
+// Stand-in for UnityEngine.Rect, Ray, Keyframe and AnimationCurve (Unity's geometry and curve values), plain with Unity's semantics.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -106,25 +106,18 @@ namespace UnityEngine
     {
         [SerializeField] private float m_Time;
         [SerializeField] private float m_Value;
-        [SerializeField] private float m_InTangent;
-        [SerializeField] private float m_OutTangent;
 
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
+        public Keyframe(float time, float value)
         {
             m_Time = time;
             m_Value = value;
-            m_InTangent = inTangent;
-            m_OutTangent = outTangent;
         }
 
-        public float time { get => m_Time; set => m_Time = value; }
-        public float value { get => m_Value; set => m_Value = value; }
-        public float inTangent { get => m_InTangent; set => m_InTangent = value; }
-        public float outTangent { get => m_OutTangent; set => m_OutTangent = value; }
+        public float time => m_Time;
+        public float value => m_Value;
     }
 
+    /// <summary>Keys have flat tangents, as the data gives none.</summary>
     [Serializable]
     public class AnimationCurve
     {
@@ -134,17 +127,8 @@ namespace UnityEngine
 
         public AnimationCurve(params Keyframe[] keys)
         {
-            this.keys = keys;
-        }
-
-        public Keyframe[] keys
-        {
-            get => m_Keys.ToArray();
-            set
-            {
-                m_Keys = new List<Keyframe>(value ?? Array.Empty<Keyframe>());
-                m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
-            }
+            m_Keys = new List<Keyframe>(keys);
+            m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
         }
 
         public float Evaluate(float time)
@@ -161,17 +145,12 @@ namespace UnityEngine
 
             float dt = k1.time - k0.time;
             if (dt <= 0f) return k1.value;
-            if (float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent)) return k0.value;
 
             float t = (time - k0.time) / dt;
             float t2 = t * t;
             float t3 = t2 * t;
-            float m0 = k0.outTangent * dt;
-            float m1 = k1.inTangent * dt;
             return (2f * t3 - 3f * t2 + 1f) * k0.value
-                 + (t3 - 2f * t2 + t) * m0
-                 + (-2f * t3 + 3f * t2) * k1.value
-                 + (t3 - t2) * m1;
+                 + (-2f * t3 + 3f * t2) * k1.value;
         }
     }
 }
