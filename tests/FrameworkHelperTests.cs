@@ -3,6 +3,7 @@ using System.Linq;
 using GarnoNo;
 using GarnoNo.Economy;
 using GarnoNo.Upgrade;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -147,7 +148,7 @@ public class FrameworkHelperTests
         setup.HighlightColor = new Color(0.5f, 0.5f, 0.5f, 1f);
         setup.HighlightEnabled = true;
         var detail = new UpgradeUserDetail { Setup = setup };
-        Wiring.Set(detail, "economyIndex", 1);
+        GameData.Set(detail, "economyIndex", 1);
         return detail;
     }
 
@@ -162,8 +163,8 @@ public class FrameworkHelperTests
     internal static UpgradeUserDetail WithEconomy(string key, int maxLevel = 3)
     {
         var helper = TestWorld.Add<EconomyHelper>();
-        Wiring.Set(helper, "powerDetails", Economy(2f, 3, 5));
-        Wiring.Set(helper, "priceDetails", Economy(1.5f, 10, 100));
+        GameData.Set(helper, "powerDetails", Economy(2f, 3, 5));
+        GameData.Set(helper, "priceDetails", Economy(1.5f, 10, 100));
         return Upgrade(key, maxLevel);
     }
 

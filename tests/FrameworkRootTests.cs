@@ -9,6 +9,7 @@ using System.Text;
 using GarnoNo.iTweenSamples;
 using GarnoNo.UIGradient;
 using GarnoNo;
+using Host;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -160,7 +161,7 @@ public class FrameworkRootTests
         TestWorld.Fresh();
         var start = TestWorld.Add<TapToStart>();
         Wiring.Fill(start);
-        var text = Wiring.Get<TMP_Text>(start, "text");
+        var text = GameData.Get<TMP_Text>(start, "text");
         text.color = new Color(1f, 1f, 0f, 1f);
         TestWorld.Frames(121);
         Assert.Equal(0.3f, text.color.a, 2);
@@ -170,7 +171,7 @@ public class FrameworkRootTests
 
         var restart = TestWorld.Add<TapToRestart>();
         Wiring.Fill(restart);
-        var label = Wiring.Get<TMP_Text>(restart, "restartText").gameObject;
+        var label = GameData.Get<TMP_Text>(restart, "restartText").gameObject;
         label.SetActive(false);
         restart.transform.localPosition = new Vector3(300, 50, 0);
         restart.transform.localScale = new Vector3(1, 0, 1);
@@ -195,12 +196,12 @@ public class FrameworkRootTests
         car.AddComponent<BoxCollider2D>();
         car.AddComponent<Rigidbody2D>().gravityScale = 0f;
         car.transform.position = new Vector3(0, -5, 0);
-        Wiring.Set(cam, "target", car.transform);
+        GameData.Set(cam, "target", car.transform);
         var line = TestWorld.Add<StartLine>();
         line.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
-        Wiring.Set(line, "cameraFollow", cam);
+        GameData.Set(line, "cameraFollow", cam);
         Wiring.Fill(line);
-        var text = Wiring.Get<TextMeshPro>(line, "text");
+        var text = GameData.Get<TextMeshPro>(line, "text");
         text.rectTransform.sizeDelta = new Vector2(2, 1);
         TestWorld.Frames(2);
         Assert.Equal(1f, text.color.a);
@@ -213,8 +214,8 @@ public class FrameworkRootTests
         Time.timeScale = 0f;
         TestWorld.Frames(60);
         Assert.Equal(0f, text.color.a, 3);
-        Assert.Equal(0f, Wiring.Get<SpriteRenderer>(line, "flag").color.a, 3);
-        Assert.Equal(new Vector3(0, 1, 1), Wiring.Get<SpriteRenderer>(line, "line").transform.localScale);
+        Assert.Equal(0f, GameData.Get<SpriteRenderer>(line, "flag").color.a, 3);
+        Assert.Equal(new Vector3(0, 1, 1), GameData.Get<SpriteRenderer>(line, "line").transform.localScale);
         Assert.True(line.gameObject.activeSelf);
         TestWorld.Frames(15);
         Assert.Equal(new Vector2(10, 5), text.rectTransform.sizeDelta);

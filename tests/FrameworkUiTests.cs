@@ -5,19 +5,17 @@ using System.Reflection;
 using GarnoNo;
 using GarnoNo.Popup;
 using GarnoNo.Upgrade;
+using Host;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Sets serialized fields as a scene would: by name, or every empty component field with a new object.</summary>
+/// <summary>Fills every empty component field with a new object, as a scene would.</summary>
 static class Wiring
 {
     const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-    static FieldInfo Field(Type t, string name) => t.GetField(name, All) ?? Field(t.BaseType, name);
-    public static void Set(object o, string name, object value) => Field(o.GetType(), name).SetValue(o, value);
-    public static T Get<T>(object o, string name) => (T)Field(o.GetType(), name).GetValue(o);
 
     public static void Fill(Component c)
     {
@@ -90,7 +88,7 @@ public class FrameworkUiTests
         var manager = TestWorld.Add<PopupManager>();
         Wiring.Fill(manager);
         manager.bgType = PopupBackgroundType.WithDarkBG;
-        var dark = Wiring.Get<Image>(manager, "darkBackground");
+        var dark = GameData.Get<Image>(manager, "darkBackground");
         dark.gameObject.SetActive(false);
         PopupBase Popup(string name)
         {
@@ -107,7 +105,7 @@ public class FrameworkUiTests
         Assert.False(second.gameObject.activeSelf);
         TestWorld.Frames(30);
         Assert.True(second.gameObject.activeSelf);
-        Assert.Same(Wiring.Get<Transform>(manager, "parent"), first.transform.parent);
+        Assert.Same(GameData.Get<Transform>(manager, "parent"), first.transform.parent);
         Assert.Equal(1f, first.transform.localScale.x, 3);
         Assert.Equal(0.8f, dark.color.a, 3);
 
@@ -139,8 +137,8 @@ public class FrameworkUiTests
         go.SetActive(false);
         var blur = go.AddComponent<BlurOnce>();
         Wiring.Fill(blur);
-        Wiring.Set(blur, "cameraList", new List<Camera> { high, low });
-        var image = Wiring.Get<RawImage>(blur, "image");
+        GameData.Set(blur, "cameraList", new List<Camera> { high, low });
+        var image = GameData.Get<RawImage>(blur, "image");
 
         go.SetActive(true);
         TestWorld.Frames(3);
@@ -282,10 +280,10 @@ public class FrameworkUiTests
         var data = TestWorld.Add<RGUserDataManager>();
         var panel = TestWorld.Add<TopPanel>();
         Wiring.Fill(panel);
-        Wiring.Set(panel, "barWidth", 100f);
-        TMP_Text Text(string name) => Wiring.Get<TMP_Text>(panel, name);
-        var bar = Wiring.Get<RectTransform>(panel, "barRect");
-        var marker = Wiring.Get<RectTransform>(panel, "highscoreBg");
+        GameData.Set(panel, "barWidth", 100f);
+        TMP_Text Text(string name) => GameData.Get<TMP_Text>(panel, name);
+        var bar = GameData.Get<RectTransform>(panel, "barRect");
+        var marker = GameData.Get<RectTransform>(panel, "highscoreBg");
         TestWorld.Frames(1);
         data.HighScore = 15;
         data.Currency = 42;
@@ -293,7 +291,7 @@ public class FrameworkUiTests
         panel.CurrentPoint = 5;
         TestWorld.Frames(30);
         Assert.Equal(100f * 5 / 11, bar.sizeDelta.x, 2);
-        Assert.Equal(100f * 5 / 11 - 50f, Wiring.Get<RectTransform>(panel, "currentPointBg").anchoredPosition.x, 2);
+        Assert.Equal(100f * 5 / 11 - 50f, GameData.Get<RectTransform>(panel, "currentPointBg").anchoredPosition.x, 2);
         Assert.Equal("5", Text("currentPointText").text);
         Assert.Equal("15", Text("highscoreText").text);
         panel.CurrentPoint = 20;
@@ -306,8 +304,8 @@ public class FrameworkUiTests
         Assert.Equal("21", Text("destinationText").text);
         TestWorld.Frames(80);
         Assert.Equal(90f, bar.sizeDelta.x, 2);
-        Assert.True(Color.red == Wiring.Get<Image>(panel, "barImage").color);
-        Assert.True(Color.red == Wiring.Get<Image>(panel, "currentPointBgImage").color);
+        Assert.True(Color.red == GameData.Get<Image>(panel, "barImage").color);
+        Assert.True(Color.red == GameData.Get<Image>(panel, "currentPointBgImage").color);
 
         panel.UpdateHighscoreUI();
         Assert.Equal(-10f, marker.anchoredPosition.x, 3);
@@ -328,9 +326,9 @@ public class FrameworkUiTests
         var speed = FrameworkHelperTests.WithEconomy("speed", maxLevel: 2);
         var tab = TestWorld.Add<TabDetail>();
         Wiring.Fill(tab);
-        var button = Wiring.Get<Button>(tab, "upgradeButton");
+        var button = GameData.Get<Button>(tab, "upgradeButton");
         button.image = button.gameObject.AddComponent<Image>();
-        string Text(string name) => Wiring.Get<TMP_Text>(tab, name).text;
+        string Text(string name) => GameData.Get<TMP_Text>(tab, name).text;
         var theme = speed.Setup.ThemeColor;
         speed.IncreaseLevel();
         speed.IncreaseLevel();
@@ -338,7 +336,7 @@ public class FrameworkUiTests
         tab.UpdateUI(224, speed);
         Assert.False(button.interactable);
         Assert.Equal("Level 1 | 225 | +10% speed | Speed", string.Join(" | ", Text("levelText"), Text("feeText"), Text("typeDescText"), Text("typeText")));
-        Assert.Equal(theme, Wiring.Get<Image>(tab, "tabLine").color);
+        Assert.Equal(theme, GameData.Get<Image>(tab, "tabLine").color);
         TestWorld.Frames(10);
         Assert.Equal(theme, button.image.color);
 

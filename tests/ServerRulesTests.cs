@@ -3,10 +3,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Host.GameData;
 
 /// <summary>The server stand-in started by its README command on a free port and stopped after the class; its ads config file is rewritten per test.</summary>
 public sealed class GameServerProcess : IDisposable
@@ -55,12 +55,6 @@ public class ServerRulesTests : IClassFixture<GameServerProcess>
 
     public ServerRulesTests(GameServerProcess server) => this.server = server;
 
-    private static object Get(object target, string field) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-
-    private static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-
     /// <summary>The server setting as the start makes it: identifiers first (SetUrl fills them only while the address is empty), then the address.
     /// HTTPControllerScript is internal to the game's assembly, so its statics are reached by name.</summary>
     private static void PointAt(string url)
@@ -90,8 +84,8 @@ public class ServerRulesTests : IClassFixture<GameServerProcess>
         TestWorld.Frames(5);
         return new[]
         {
-            (string)Get(AdsAdmobScript.instance, "admobBannerId"), (string)Get(AdsAdmobScript.instance, "admobInterId"),
-            (string)Get(AdsFANScript.instance, "fanBannerId"), (string)Get(AdsFANScript.instance, "fanInterId")
+            Get<string>(AdsAdmobScript.instance, "admobBannerId"), Get<string>(AdsAdmobScript.instance, "admobInterId"),
+            Get<string>(AdsFANScript.instance, "fanBannerId"), Get<string>(AdsFANScript.instance, "fanInterId")
         };
     }
 
