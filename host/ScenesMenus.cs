@@ -166,6 +166,7 @@ namespace Host
             view.AddComponent<ScrollRect>().content = content;
             Set(exit, "_scrollSnap", view.AddComponent<ScrollRectSnap>());
             Set(exit, "_transformScrollView", content);
+            Set(exit, "widthScrollView", 600);
             exit._itemsMoreGame = Enumerable.Range(1, 3).Select(i =>
             {
                 var game = Ui("Game" + i, content).AddComponent<ItemMoreGameScript>();

@@ -189,8 +189,11 @@ public class BaseService : MonoBehaviour
             Texture2D _tempTexture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
             WWW www = new WWW(_link);
             yield return www;
-            www.LoadImageIntoTexture(_tempTexture);
-            FileController.SaveTextureToFile(_tempTexture, _dataPath);
+            if (string.IsNullOrEmpty(www.error))
+            {
+                www.LoadImageIntoTexture(_tempTexture);
+                FileController.SaveTextureToFile(_tempTexture, _dataPath);
+            }
         }
     }
     #endregion
@@ -336,7 +339,7 @@ public class BaseService : MonoBehaviour
     public static void TakeScreenShot()
     {
         Debug.Log(Application.persistentDataPath);
-        ScreenCapture.CaptureScreenshot(Application.persistentDataPath + "Screenshot" + UnityEngine.Random.Range(0, 1250) + ".png");
+        ScreenCapture.CaptureScreenshot(Application.persistentDataPath + "/Screenshot" + UnityEngine.Random.Range(0, 1250) + ".png");
     }
 
     public static void RateMe()

@@ -38,6 +38,7 @@ public class ContinuePanel : RGMonoBehaviour
 		countdownRing.fillAmount = 1f;
 
 		OnNoThanksFadeUpdate(0.0f);
+		noThanksButton.transform.localScale = Vector3.one;
 
 
 		// del is advanced by delayStep after each staged animation, so each pop starts later than

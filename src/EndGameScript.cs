@@ -71,6 +71,7 @@ public class EndGameScript : RGMonoBehaviour
             = bestScoreGroup.transform.localScale
             = Vector3.zero;
 
+        rubyBonusButton.OnRewardCollected -= OnRewardCollected;
         rubyBonusButton.OnRewardCollected += OnRewardCollected;
 
         // Waits out the 0.2 s fade before the pops start.

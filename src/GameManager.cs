@@ -413,7 +413,7 @@ public class GameManager : MonoSingleton<GameManager>
 
     void FeverEnd()
     {
-        iTween.StopByName(gameObject, "FeverAlpha");
+        iTween.StopByName(gameObject, "FeverStart");
         IsFeverMode = false;
         iTween.ValueTo(gameObject, iTween.Hash(
                "name", "FeverEnd",

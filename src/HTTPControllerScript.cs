@@ -172,7 +172,7 @@ class HTTPControllerScript
 
     public static IEnumerator GetAdsRate(Action<string> result)
     {
-        string url = urlRequest + "/api/services/mediaion?gameid=" + "&os=" + _idOS + "&t=" + UnityEngine.Random.value;
+        string url = urlRequest + "/api/services/mediation?gameid=" + gameID + "&os=" + _idOS + "&t=" + UnityEngine.Random.value;
         WWW www = new WWW(url);
         yield return www;
         if (!String.IsNullOrEmpty(www.error))

@@ -25,7 +25,7 @@ public class ItemLeaderboard : MonoBehaviour {
 		_txtRank.text = idRank.ToString ();
 
 		rankItem = idRank;
-		name = _name;
+		nameItem = _name;
 		scoreItem = _score;
 		if (isMe) {
 			isMe = true;

@@ -15,6 +15,7 @@ public class LevelChangerUIHandler : RGMonoBehaviour
 
         // Zooms out to size 10.5 over 1 s. It starts from the current size, so a call during a
         // zoom does not jump.
+        iTween.Stop(gameObject);
         iTween.ValueTo(gameObject,
             iTween.Hash("from", currentCamera.orthographicSize,
                 "to", 10.5f,
@@ -37,6 +38,7 @@ public class LevelChangerUIHandler : RGMonoBehaviour
             return;
         }
 
+        iTween.Stop(gameObject);
         iTween.ValueTo(gameObject,
             iTween.Hash("from", currentCamera.orthographicSize,
                 "to", 8.5f,

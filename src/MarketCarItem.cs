@@ -243,6 +243,7 @@ public class MarketCarItem : RGMonoBehaviour
     {
         // The flag makes RemoveEvents safe to call more than once, e.g. from both the close
         // handler and OnDisable.
+        RemoveEvents();
         isEventsAdded = true;
         AdsController.OnRewardedVideoComplete += OnRewardedVideoReceivedRewardEvent;
         AdsController.OnRewardedVideoClosed += OnRewardedVideoClosedEvent;

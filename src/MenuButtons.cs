@@ -76,8 +76,6 @@ public class MenuButtons : RGMonoBehaviour
                 leftButtons.ElementAt(0).HideNotification();
             }
         };
-
-        PurchaseManager.Instance.OnAdsRemoved += OnAdsRemoved;
     }
 
     void DisableAdsButton()
@@ -147,6 +145,11 @@ public class MenuButtons : RGMonoBehaviour
         {
             DisableAdsButton();
         }
+    }
+
+    public void OnEnable()
+    {
+        PurchaseManager.Instance.OnAdsRemoved += OnAdsRemoved;
     }
 
     public void OnDisable()

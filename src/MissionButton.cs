@@ -132,7 +132,7 @@ public class MissionButton : PoolableObject
     public void PopOut(float delay)
     {
         iTween.Stop(gameObject);
-        iTween.ScaleTo(gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.25f, "delay", delay, "easetype", iTween.EaseType.easeOutBack));
+        iTween.ScaleTo(gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.25f, "delay", delay, "easetype", iTween.EaseType.easeInBack));
     }
 
     public void SkipButtonPressed()

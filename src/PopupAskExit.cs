@@ -155,6 +155,7 @@ public class PopupAskExit : MonoBehaviour
 	[SerializeField]
 	private ScrollRectSnap _scrollSnap;
 
+	[SerializeField]
 	private int widthScrollView;
 
 	private string _dataLoaded = string.Empty;

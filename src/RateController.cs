@@ -30,20 +30,20 @@ public class RateController : MonoBehaviour
 			BaseService.LogEvent("RateMeLater");
 			BaseService._instance.PopupRateOptions(true);
 			this.EndPopup();
-			break;
+			return;
 		case 1:
 			BaseService.LogEvent("RateMeYes");
 			BaseService._instance.PopupRateOptions(false);
 			BaseService.RateMe();
 			this.EndPopup();
-			break;
+			return;
 		case 2:
 			BaseService.LogEvent("RateMeNo");
 			BaseService._instance.PopupRateOptions(false);
 			this.EndPopup();
-			break;
+			return;
 		}
-		// Runs after every case as well, so a known id starts the closing tween twice.
+		// Reached only by an unknown id; the known ids return after their own EndPopup.
 		this.EndPopup();
 	}
 

@@ -66,6 +66,10 @@ public abstract class RoadObject : PoolableObject
         enterCollider.enabled = true;
         this.gameObject.layer = LayerMask.NameToLayer("Road");
         OnCarEntered = null;
+        foreach (var w in Walls)
+        {
+            w.SetActive(false);
+        }
 
         if (activeRubies != null)
         {

@@ -5,7 +5,7 @@ using GarnoNo;
 
 /// <summary>
 /// Scene-wide sound entry point; the static methods reach this through
-/// MonoSingleton&lt;SoundManager&gt;.Instance and the static instance field.
+/// MonoSingleton&lt;SoundManager&gt;.Instance.
 /// </summary>
 public class SoundManager : MonoSingleton<SoundManager>
 {
@@ -47,7 +47,7 @@ public class SoundManager : MonoSingleton<SoundManager>
     public static void PlayTireScreech(float transitionTime = 0.2f)
     {
         MonoSingleton<SoundManager>.Instance.tireScreeching = MonoSingleton<ObjectPooler>.Instance.GetPooledObject<SoundObject>();
-        MonoSingleton<SoundManager>.Instance.tireScreeching.Play(instance.tireScreechingClips.GetRandom());
+        MonoSingleton<SoundManager>.Instance.tireScreeching.Play(MonoSingleton<SoundManager>.Instance.tireScreechingClips.GetRandom());
 
         // Fades up from the pooled object's current volume to 0.5; VolumeControl is called on the
         // SoundObject, which owns the tween target.
@@ -84,7 +84,7 @@ public class SoundManager : MonoSingleton<SoundManager>
         soundObj.transform.position = MonoSingleton<SoundManager>.Instance.transform.position;
         // Reset to full because pooled objects keep the volume left by an earlier fade.
         soundObj.volume = 1;
-        soundObj.Play(instance.clips[(int)sound]);
+        soundObj.Play(MonoSingleton<SoundManager>.Instance.clips[(int)sound]);
     }
 }
 

@@ -89,6 +89,10 @@ public class AdsTests : IClassFixture<AdsRun>
             "ironSource: rewarded video watched", "tap RubyBonusButton", "Rewarded Closed True", "currency 20");
 
     [Fact]
+    public void TwoQuickTapsOnTheVideoButtonCountOneVideo() =>
+        Assert.Contains("[VideoButton]  \"x 2\"", Run(Started(), "key Escape", "wait 0.5", "tap MarketButton", "wait 1", "tap CarItem(Clone)", "tap VideoButton", "tap VideoButton", "wait 0.5", "screen"));
+
+    [Fact]
     public void TenjinAndFacebookAtStartAndOnResume() =>
         InOrder(run.Output, "[1.02] Facebook: initialised", "[1.02] Facebook: app activated", "Tenjin: connected", "tap MarketCloseButton",
             "Facebook: app activated", "Tenjin: connected", "tap StartButton");

@@ -66,6 +66,7 @@ public class FrameworkHelperTests
         Assert.Equal("1.23k", 1234.9f.AbbrivateNum());
         Assert.Equal("123k", 123456ul.AbbrivateNum());
         Assert.Equal("2.50m", 2500000.0.AbbrivateNum());
+        Assert.Equal("1000M", 1e27.AbbrivateNum());
         Assert.Equal("12.5", 12.5.AbbrivateNum());
     }
 

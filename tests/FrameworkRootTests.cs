@@ -103,6 +103,8 @@ public class FrameworkRootTests
         var bytes = File.ReadAllBytes(path);
         FileController.SaveTextureToFile(null, path);
         Assert.Equal(bytes, File.ReadAllBytes(path));
+        BaseService.TakeScreenShot();
+        Assert.Single(Directory.GetFiles(dir, "Screenshot*.png"));
     }
 
     [Fact]

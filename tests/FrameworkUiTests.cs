@@ -150,6 +150,11 @@ public class FrameworkUiTests
         Assert.Equal(960, image.texture.height);
         Assert.False(low.enabled || high.enabled);
         Assert.Null(high.targetTexture);
+        var first = image.texture;
+        go.SetActive(false);
+        go.SetActive(true);
+        TestWorld.Frames(8);
+        Assert.True(first == null && image.texture != null);
         blur.enabled = false;
         Assert.True(low.enabled && high.enabled);
     }

@@ -297,6 +297,7 @@ public class MenuRuleTests
         exit.gameObject.SetActive(true);
         Assert.Equal(3, Get<int>(exit, "_numberItem"));
         Assert.True(dots[2].gameObject.activeSelf);
+        Assert.Equal(new[] { 300f, 900f, 1500f }, exit._itemsMoreGame.Select(g => g.transform.localPosition.x));
         exit.GetComponentInChildren<ScrollRectSnap>().OnEndDrag(new PointerEventData(EventSystem.current) { pressPosition = new Vector2(600f, 0f), position = new Vector2(500f, 0f) });
         Assert.Equal(new[] { Color.white, Color.gray, Color.white }, dots.Select(d => d.color));
         host.Execute("key Escape");

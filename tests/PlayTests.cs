@@ -256,6 +256,36 @@ public class PlayTests : IClassFixture<PlayRun>
     }
 
     [Fact]
+    public void APieceTheCarEnteredGoesBackToThePoolWithItsWallsDown()
+    {
+        var (factory, roads) = Factory();
+        var car = UnityEngine.Object.FindObjectOfType<Car>();
+        var entered = roads[roads.IndexOf(factory.LastEnteredRoad) + 1];
+        var walls = Get<List<GameObject>>(entered, "Walls");
+        typeof(RoadObject).GetMethod("OnTriggerEnter2D", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(entered, new object[] { car.GetComponent<Collider2D>() });
+        Assert.All(walls, w => Assert.True(w.activeSelf));
+        while (roads.Contains(entered))
+        {
+            var next = roads[roads.IndexOf(factory.LastEnteredRoad) + 1];
+            next.OnCarEntered(next, car);
+        }
+        Assert.All(walls, w => Assert.False(w.activeSelf));
+    }
+
+    [Fact]
+    public void ALevelTransitionDuringTheTwoSecondZoomTakesTheCameraOver()
+    {
+        var host = NewHost();
+        host.Execute("wait 7");
+        var zoom = UnityEngine.Object.FindObjectOfType<LevelChangerUIHandler>();
+        zoom.AnimateToZoom(5f);
+        host.Execute("wait 0.1");
+        zoom.TransitionStart();
+        host.Execute("wait 2.5");
+        Assert.Equal(10.5f, Get<Camera>(zoom, "currentCamera").orthographicSize, 3);
+    }
+
+    [Fact]
     public void PastTheNextLevelsPointsATransitionStretchOfElevenStraightsRaisesTheLevel()
     {
         var (factory, roads) = Factory();

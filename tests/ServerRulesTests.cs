@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -95,6 +96,18 @@ public class ServerRulesTests : IClassFixture<GameServerProcess>
         Assert.Equal(SavedIds, Splash(Config(new[] { "ca-app-pub-1/2", "ca-app-pub-1/3", "12_34", "12_35" }, 3)));
         Assert.Equal(SavedBanner, PlayerPrefs.GetString("CONFIG_ADMOB_BANNER"));
         Assert.Equal(SavedFbBanner, PlayerPrefs.GetString("CONFIG_fb_BANNER"));
+    }
+
+    [Fact]
+    public void AdsRateAsksTheMediationConfig()
+    {
+        TestWorld.Fresh();
+        File.WriteAllText(server.ConfigPath, Config(SavedIds, 2));
+        PointAt(server.Url);
+        string reply = null;
+        TestWorld.Add<AdsController>().StartCoroutine((IEnumerator)Http.GetMethod("GetAdsRate").Invoke(null, new object[] { (Action<string>)(r => reply = r) }));
+        TestWorld.Frames(5);
+        Assert.Equal(Config(SavedIds, 2), reply);
     }
 
     [Fact]

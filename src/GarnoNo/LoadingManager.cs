@@ -48,7 +48,10 @@ namespace GarnoNo
         protected void Start()
         {
             Initialize();
-            LoadPermanentScenes();
+            if (WillLoadPermanentScenes)
+            {
+                LoadPermanentScenes();
+            }
         }
 
         #endregion

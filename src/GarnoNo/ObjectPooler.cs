@@ -13,7 +13,7 @@ namespace GarnoNo
         /// <summary>
         /// Type based Obj List 
         /// </summary>
-        public Dictionary<string, List<PoolableObject>> PoolDictionary;
+        public Dictionary<string, List<PoolableObject>> PoolDictionary = new Dictionary<string, List<PoolableObject>>();
 
         public List<PoolableObject> PooledObjects;
 

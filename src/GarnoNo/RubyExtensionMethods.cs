@@ -227,7 +227,7 @@ namespace GarnoNo
 
             // The base-1000 magnitude: 1500 gives 1, which selects 'k'. Floating-point log can
             // undercount exact powers of 1000.
-            int magnitude = (int)(Mathf.Log(num) / Mathf.Log(1000));
+            int magnitude = Math.Min((int)(Mathf.Log(num) / Mathf.Log(1000)), 8);
 
             // For example, 1500 gives "1.50k".
             return string.Format("{0:0.00}{1}",
@@ -259,7 +259,7 @@ namespace GarnoNo
                 return string.Empty + num;
             }
 
-            int magnitude = (int)(Math.Log(num) / Math.Log(1000));
+            int magnitude = Math.Min((int)(Math.Log(num) / Math.Log(1000)), 8);
 
             string de = string.Format("{0:0.00}", num / Math.Pow(1000, magnitude));
             de = de.Substring(0, 4).Trim('.');

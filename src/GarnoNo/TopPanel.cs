@@ -144,6 +144,11 @@ namespace GarnoNo
                 highscoreBg.gameObject.SetActive(false);
                 highscoreText.gameObject.SetActive(false);
             }
+            else
+            {
+                highscoreBg.gameObject.SetActive(true);
+                highscoreText.gameObject.SetActive(true);
+            }
         }
     }
 }

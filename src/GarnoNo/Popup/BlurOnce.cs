@@ -56,6 +56,7 @@ namespace GarnoNo.Popup
             screenshot.ReadPixels(new Rect(0, 0, screenWidth, screenHeight), 0, 0);
             screenshot.Apply();
 
+            Destroy(image.texture);
             image.texture = screenshot;
             image.enabled = true;
 
