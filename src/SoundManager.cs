@@ -25,10 +25,6 @@ public class SoundManager : MonoSingleton<SoundManager>
     [SerializeField] float ThrottleMaxT = 1f;
     [Range(0.0f, 1.0f)]
     public float ScreechVolume;
-    /// <summary>
-    /// Set in Start, so static calls made before any Start has run see it unset.
-    /// </summary>
-    static SoundManager instance;
 
     void Awake()
     {
@@ -37,7 +33,6 @@ public class SoundManager : MonoSingleton<SoundManager>
     // Use this for initialization
     void Start()
     {
-        instance = this;
     }
 
     /// <summary>

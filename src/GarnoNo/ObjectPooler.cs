@@ -27,8 +27,6 @@ namespace GarnoNo
         /// </summary>
         private void Start()
         {
-            PoolDictionary = new Dictionary<string, List<PoolableObject>>();
-
             foreach (var item in ItemsToPool)
             {
                 for (int i = 0; i < item.AmountToPool; i++)
