@@ -207,6 +207,12 @@ public class PlayTests : IClassFixture<PlayRun>
         return (factory, Get<List<RoadObject>>(factory, "activeRoads"));
     }
 
+    private static void EnterNext(RoadFactory factory, List<RoadObject> roads, Car car)
+    {
+        var next = roads[roads.IndexOf(factory.LastEnteredRoad) + 1];
+        next.OnCarEntered(next, car);
+    }
+
     private static void Pick(RoadFactory factory) =>
         typeof(RoadFactory).GetMethod("PickARandomRoad", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(factory, null);
 
@@ -245,11 +251,7 @@ public class PlayTests : IClassFixture<PlayRun>
         var (factory, roads) = Factory();
         var car = UnityEngine.Object.FindObjectOfType<Car>();
         var behindStart = roads.First(r => r.OnCarEntered != null);
-        while (roads[0] == behindStart || !roads.Contains(behindStart))
-        {
-            var next = roads[roads.IndexOf(factory.LastEnteredRoad) + 1];
-            next.OnCarEntered(next, car);
-        }
+        while (roads[0] == behindStart || !roads.Contains(behindStart)) EnterNext(factory, roads, car);
         behindStart.OnCarEntered(behindStart, car);
         Assert.Same(behindStart, factory.LastEnteredRoad);
         Assert.Equal("Road", LayerMask.LayerToName(behindStart.gameObject.layer));
@@ -264,11 +266,7 @@ public class PlayTests : IClassFixture<PlayRun>
         var walls = Get<List<GameObject>>(entered, "Walls");
         typeof(RoadObject).GetMethod("OnTriggerEnter2D", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(entered, new object[] { car.GetComponent<Collider2D>() });
         Assert.All(walls, w => Assert.True(w.activeSelf));
-        while (roads.Contains(entered))
-        {
-            var next = roads[roads.IndexOf(factory.LastEnteredRoad) + 1];
-            next.OnCarEntered(next, car);
-        }
+        while (roads.Contains(entered)) EnterNext(factory, roads, car);
         Assert.All(walls, w => Assert.False(w.activeSelf));
     }
 
