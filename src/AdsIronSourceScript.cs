@@ -244,7 +244,6 @@ public class AdsIronSourceScript : MonoBehaviour
 
     void RewardedVideoAvailabilityChangedEvent(bool available)
     {
-        bool rewardedVideoAvailability = available;
     }
 
     void RewardedVideoAdStartedEvent()

@@ -167,9 +167,8 @@ public class BaseService : MonoBehaviour
     /// </summary>
     private bool isValid(JSONNode _node)
     {
-        string validation = string.Empty;
-        validation = _node["linkandroid"].Value;
-        if (string.IsNullOrEmpty(validation))
+        string androidLink = _node["linkandroid"].Value;
+        if (string.IsNullOrEmpty(androidLink))
         {
             return false;
         }
@@ -181,8 +180,8 @@ public class BaseService : MonoBehaviour
     {
         // Cache file name is the kind plus the game id, for example "icon" and "12" give
         // icon12.png in persistentDataPath.
-        string _dataPNG = (isIcon ? "icon" : "banner") + _idGame;
-        string _dataPath = Application.persistentDataPath + "/" + _dataPNG + ".png";
+        string imageName = (isIcon ? "icon" : "banner") + _idGame;
+        string _dataPath = Application.persistentDataPath + "/" + imageName + ".png";
         // Downloads only when no cached file exists, so a stale image is never refreshed.
         if (!FileController.isHaveImg(_dataPath))
         {
@@ -221,15 +220,15 @@ public class BaseService : MonoBehaviour
                 result = result.Remove(result.Length - 2, 1);
                 SimpleJSON.JSONNode node = SimpleJSON.JSONNode.Parse(result);
                 SimpleJSON.JSONArray results = node["data"].AsArray;
-                foreach (SimpleJSON.JSONNode jsonnd in results.Children)
+                foreach (SimpleJSON.JSONNode entry in results.Children)
                 {
-                    if (jsonnd["me"].AsBool)
+                    if (entry["me"].AsBool)
                     {
-                        string tempName = jsonnd["name"].Value;
+                        string tempName = entry["name"].Value;
 
                         // Names shorter than 15 characters are stored as is; longer ones are
                         // decrypted and their first 7 characters dropped.
-                        if (jsonnd["name"].Value.Length < 15)
+                        if (entry["name"].Value.Length < 15)
                         {
                             PlayerPrefsController.SetStringData("USER_NAME", tempName);
                         }
@@ -237,8 +236,8 @@ public class BaseService : MonoBehaviour
                         {
                             PlayerPrefsController.SetStringData("USER_NAME", StringCipher.Decrypt(tempName).Substring(7));
                         }
-                        int s = jsonnd["score"].AsInt;
-                        PlayerPrefsController.SetStringData("BEST_SCORE", "" + s);
+                        int bestScore = entry["score"].AsInt;
+                        PlayerPrefsController.SetStringData("BEST_SCORE", "" + bestScore);
                     }
                 }
             }

@@ -35,15 +35,15 @@ public class ChangeNameController : MonoBehaviour {
 			_myBorder.DOScale (0.3f, 0.3f).SetEase(Ease.InOutBack).OnComplete(DeactivePopup);
 		}
 	}
-	IEnumerator SubmitName(string _newName){
+	IEnumerator SubmitName(string newName){
 		_myTxtMessage.text = "Submit your name...";
-		yield return StartCoroutine (HTTPControllerScript.ChangeName(_newName, int.Parse("25"), result => {
+		yield return StartCoroutine (HTTPControllerScript.ChangeName(newName, int.Parse("25"), result => {
 			
 			if (string.IsNullOrEmpty (result) || result.Contains ("fail")) {
 				_myTxtMessage.text = "Change name fail";
 			} else {
 				_myTxtMessage.text = "Change name successfully";
-				PlayerPrefsController.SetStringData ("USER_NAME", _newName);
+				PlayerPrefsController.SetStringData ("USER_NAME", newName);
 				_myBorder.DOScale (0.3f, 0.3f).SetEase (Ease.InOutBack).OnComplete (DeactivePopup);
 			}
 		}));

@@ -26,10 +26,10 @@ public class DailyRewardsManager : MonoSingleton<DailyRewardsManager>
 			{
 				// With no saved timestamp the default is now, so a first-time player has zero
 				// elapsed seconds.
-				var binary = PlayerPrefs.GetString(TimestampKey, DateTime.UtcNow.ToFileTimeUtc().ToString());
-				var lTime = Convert.ToInt64(binary);
+				var savedFileTime = PlayerPrefs.GetString(TimestampKey, DateTime.UtcNow.ToFileTimeUtc().ToString());
+				var fileTime = Convert.ToInt64(savedFileTime);
 				isTimestampLoaded = true;
-				timestamp = DateTime.FromFileTimeUtc(lTime);
+				timestamp = DateTime.FromFileTimeUtc(fileTime);
 			}
 
 			return timestamp;
@@ -97,10 +97,10 @@ public class DailyRewardsManager : MonoSingleton<DailyRewardsManager>
 		{
 			System.DateTime oldDate = Timestamp;
 			System.TimeSpan difference = System.DateTime.UtcNow.Subtract(oldDate);
-			double scalar = difference.TotalSeconds;
+			double totalSeconds = difference.TotalSeconds;
 			// Clamped to zero, so a clock moved backwards reads as no time passed instead of
 			// wrapping the ulong.
-			return (ulong)(scalar > 0 ? (long)scalar : 0);
+			return (ulong)(totalSeconds > 0 ? (long)totalSeconds : 0);
 		}
 	}
 

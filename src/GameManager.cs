@@ -174,7 +174,7 @@ public class GameManager : MonoSingleton<GameManager>
 	{
 		// Nothing shown clears this flag, so repeated presses on one instance load the scene only
 		// once.
-		if (GarnoNo.MonoSingleton<GameManager>.Instance.isLoadingNewPage)
+		if (Instance.isLoadingNewPage)
 			return;
 		Instance.isLoadingNewPage = true;
 
@@ -432,9 +432,9 @@ public class GameManager : MonoSingleton<GameManager>
         feverDial = val;
         // A dial of 0 gives TireTrailMin and 1 gives the level colour; the car trail length
         // follows the same mix.
-        Color newTireTrailMax = Color.Lerp(GameSettings.TireTrailMin, MonoSingleton<RoadFactory>.Instance.GetCurrentLevelColor(), val);
-        car.CurrentTrailColor = newTireTrailMax;
-        car.UpdateTireTrailColors(newTireTrailMax);
+        Color tireTrailColor = Color.Lerp(GameSettings.TireTrailMin, MonoSingleton<RoadFactory>.Instance.GetCurrentLevelColor(), val);
+        car.CurrentTrailColor = tireTrailColor;
+        car.UpdateTireTrailColors(tireTrailColor);
 
         float newCarTrailLength = Mathf.Lerp(GameSettings.CarTrailMin, GameSettings.CarTrailMax, val);
         car.UpdateCarTrailLength(newCarTrailLength);
@@ -448,9 +448,9 @@ public class GameManager : MonoSingleton<GameManager>
     /// </summary>
     public void UpdateFeverValues()
     {
-        Color newTireTrailMax = Color.Lerp(GameSettings.TireTrailMin, MonoSingleton<RoadFactory>.Instance.GetCurrentLevelColor(), feverDial);
-        car.CurrentTrailColor = newTireTrailMax;
-        car.UpdateTireTrailColors(newTireTrailMax);
+        Color tireTrailColor = Color.Lerp(GameSettings.TireTrailMin, MonoSingleton<RoadFactory>.Instance.GetCurrentLevelColor(), feverDial);
+        car.CurrentTrailColor = tireTrailColor;
+        car.UpdateTireTrailColors(tireTrailColor);
 
         float newCarTrailLength = Mathf.Lerp(GameSettings.CarTrailMin, GameSettings.CarTrailMax, feverDial);
         car.UpdateCarTrailLength(newCarTrailLength);

@@ -36,7 +36,7 @@ public class LeaderboardController : PopupBase
     private string meScore;
     
     [SerializeField] GameObject _itemPrefabs;
-    private GameObject _tempgameObject;
+    private GameObject _newRowObject;
     private int topScore;
 
 
@@ -107,47 +107,47 @@ public class LeaderboardController : PopupBase
         data = data.Remove(data.Length - 2, 1);
         
         
-        var N = JSON.Parse(data);
-        JSONArray data_list = N["data"].AsArray;
+        var response = JSON.Parse(data);
+        JSONArray data_list = response["data"].AsArray;
         int i = 0;
-        foreach (JSONNode obj in data_list.Children)
+        foreach (JSONNode entry in data_list.Children)
         {
             // For the player's own entry, the server score overwrites the local high score
             // whenever they differ, even if it is lower.
-            if (obj["me"].AsBool)
+            if (entry["me"].AsBool)
             {
                 _changeNameBtn.gameObject.SetActive(true);
                 _myRankTxt.gameObject.SetActive(true);
                 _myNameTxt.gameObject.SetActive(true);
                 _myScoreTxt.gameObject.SetActive(true);
                 
-                int myScoreToPlayerPref = obj["score"].AsInt;
-                _myRankTxt.text = "Ranke Me: "+obj["stt"].Value; 
+                int serverScore = entry["score"].AsInt;
+                _myRankTxt.text = "Ranke Me: "+entry["stt"].Value; 
                 // Rank and score are kept so UpdateName can find this row later.
-                meRank = obj["stt"].AsInt;
-                meScore = myScoreToPlayerPref.ToString();
-                _myNameTxt.text = obj["name"].Value;
-                _myScoreTxt.text = obj["score"].Value;
+                meRank = entry["stt"].AsInt;
+                meScore = serverScore.ToString();
+                _myNameTxt.text = entry["name"].Value;
+                _myScoreTxt.text = entry["score"].Value;
 
-                if (myScoreToPlayerPref != highScore)
+                if (serverScore != highScore)
                 {
-                    PlayerPrefs.SetFloat("HighScore", myScoreToPlayerPref);
-                    MonoSingleton<RGUserDataManager>.Instance.HighScore = myScoreToPlayerPref;
+                    PlayerPrefs.SetFloat("HighScore", serverScore);
+                    MonoSingleton<RGUserDataManager>.Instance.HighScore = serverScore;
                 }
             }
             // Rows are created on first use and kept, so reopening the popup reuses them in
             // response order.
             if (_listItems[i] == null)
             {
-                _tempgameObject = Instantiate(_itemPrefabs);
-                _tempgameObject.transform.SetParent(parentItem.transform);
-                _tempgameObject.transform.localScale = Vector3.one;
-                _listItems[i] = _tempgameObject.GetComponent<ItemLeaderboard>();
+                _newRowObject = Instantiate(_itemPrefabs);
+                _newRowObject.transform.SetParent(parentItem.transform);
+                _newRowObject.transform.localScale = Vector3.one;
+                _listItems[i] = _newRowObject.GetComponent<ItemLeaderboard>();
                 _listItems[i].SetIndex(i);
 
             }
 
-            _listItems[i].SetData(obj["stt"].AsInt, obj["name"].Value, obj["score"].Value, obj["me"].AsBool);
+            _listItems[i].SetData(entry["stt"].AsInt, entry["name"].Value, entry["score"].Value, entry["me"].AsBool);
             i++;
         }
         
@@ -176,8 +176,8 @@ public class LeaderboardController : PopupBase
 
     public void UpdateName()
     {
-        string nameTemp = _changeNameField.text;
-        _myNameTxt.text = nameTemp;
+        string newName = _changeNameField.text;
+        _myNameTxt.text = newName;
         foreach (var listItem in _listItems)
         {
             if (listItem == null)
@@ -187,12 +187,12 @@ public class LeaderboardController : PopupBase
             // The row is matched by rank and score, since the name is the field being changed.
             if (listItem.rankItem == meRank && listItem.scoreItem == meScore)
             {
-                listItem._txtName.text = nameTemp;
+                listItem._txtName.text = newName;
             }
         }
         // The new name is only stored locally. It is sent with the next submit when the popup
         // reopens.
-        PlayerPrefsController.SetStringData("USER_NAME", nameTemp);
+        PlayerPrefsController.SetStringData("USER_NAME", newName);
         _changeNamePopup.SetActive(false);
     }
 

@@ -17,14 +17,12 @@ public class MarketBuyButton : RGMonoBehaviour
 
     private void HighlightButton()
     {
-        var color = buttonBackground.color;
-        buttonBackground.color = color.ChangeAlpha(1);
+        buttonBackground.color = buttonBackground.color.ChangeAlpha(1);
     }
 
     private void NotEnoughCurrencyState()
     {
-        var color = buttonBackground.color;
-        buttonBackground.color = color.ChangeAlpha(0.4f);
+        buttonBackground.color = buttonBackground.color.ChangeAlpha(0.4f);
     }
 
     public void SetAffordState(bool canAfford)

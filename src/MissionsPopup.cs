@@ -33,11 +33,11 @@ public class MissionsPopup : PopupBase
         // Completion is checked first so each row shows its finished state on open.
         buttons = new List<MissionButton>();
 
-        var data = MissionsManager.Instance.Missions.List;
+        var missions = MissionsManager.Instance.Missions.List;
 
-        for (int i = 0; i < data.Count; i++)
+        for (int i = 0; i < missions.Count; i++)
         {
-            var mission = data[i];
+            var mission = missions[i];
             if (mission.CompletionCheck())
             {
                 mission.CompleteMission();
@@ -130,8 +130,8 @@ public class MissionsPopup : PopupBase
     {
         for (int i = 0; i < buttons.Count; i++)
         {
-            var mission = buttons[i];
-            mission.Initialize(i + 1, MissionsManager.Instance.IsActive(i));
+            var button = buttons[i];
+            button.Initialize(i + 1, MissionsManager.Instance.IsActive(i));
         }
     }
 

@@ -23,7 +23,7 @@ public class Pin : RGMonoBehaviour
         var colHSV = new ColorHSV(spriteRenderer.color);
         colHSV.v = 0.5f;
         colHSV.s = 0.2f;
-        ChangeColor((Color)colHSV, iTween.EaseType.easeOutSine);
+        ChangeColor(colHSV, iTween.EaseType.easeOutSine);
     }
 
     void ChangeColor(Color color, iTween.EaseType easeType=iTween.EaseType.easeInSine)

@@ -27,9 +27,8 @@ public class PointIndexText : RGMonoBehaviour
 
     private void Awake()
     {
-        var col = text.color;
         // Read once in Awake, before anything changes the colour.
-        initialAlpha = col.a;
+        initialAlpha = text.color.a;
     }
 
     public void Reset()

@@ -33,18 +33,18 @@ public class PopupAskExit : MonoBehaviour
 			{
 				return;
 			}
-			JSONNode jsonnode = JSON.Parse(this._dataLoaded);
-			if (jsonnode["return"].AsBool)
+			JSONNode response = JSON.Parse(this._dataLoaded);
+			if (response["return"].AsBool)
 			{
-				JSONArray asArray = jsonnode["data"].AsArray;
+				JSONArray games = response["data"].AsArray;
 				this._numberItem = 0;
-				for (int i = 0; i < asArray.Count; i++)
+				for (int i = 0; i < games.Count; i++)
 				{
 					// The three-item cap guards the fixed item array; entries beyond it or without
 					// an Android link are skipped.
-					if (this._numberItem < 3 && this.isValid(asArray[i]))
+					if (this._numberItem < 3 && this.isValid(games[i]))
 					{
-						this._itemsMoreGame[this._numberItem].SetData(asArray[i]);
+						this._itemsMoreGame[this._numberItem].SetData(games[i]);
 						this._numberItem++;
 					}
 				}
@@ -54,9 +54,7 @@ public class PopupAskExit : MonoBehaviour
 
 	private bool isValid(JSONNode _node)
 	{
-		string text = string.Empty;
-		text = _node["linkandroid"].Value;
-		return !string.IsNullOrEmpty(text);
+		return !string.IsNullOrEmpty(_node["linkandroid"].Value);
 	}
 
 	private void OnDragScrollViewCompleted(int idPage)
@@ -80,12 +78,12 @@ public class PopupAskExit : MonoBehaviour
 		this._imgCircles[2].gameObject.SetActive(this._numberItem > 2);
 		// The content width is one page per item; with 3 items and width w, the items sit at w/2,
 		// 3w/2 and 5w/2.
-		this._transformScrollView.sizeDelta = new Vector2((float)(this.widthScrollView * this._numberItem), 750f);
-		this._itemsMoreGame[0].transform.localPosition = new Vector3((float)(this.widthScrollView / 2), 0f);
+		this._transformScrollView.sizeDelta = new Vector2(this.widthScrollView * this._numberItem, 750f);
+		this._itemsMoreGame[0].transform.localPosition = new Vector3(this.widthScrollView / 2, 0f);
 		// Unused items are moved to x = 9999, outside the sized content, rather than being
 		// deactivated.
-		this._itemsMoreGame[1].transform.localPosition = new Vector3((float)((this._numberItem > 1) ? (this.widthScrollView * 3 / 2) : 9999), 0f);
-		this._itemsMoreGame[2].transform.localPosition = new Vector3((float)((this._numberItem > 2) ? (this.widthScrollView * 5 / 2) : 9999), 0f);
+		this._itemsMoreGame[1].transform.localPosition = new Vector3((this._numberItem > 1) ? (this.widthScrollView * 3 / 2) : 9999, 0f);
+		this._itemsMoreGame[2].transform.localPosition = new Vector3((this._numberItem > 2) ? (this.widthScrollView * 5 / 2) : 9999, 0f);
 		Debug.Log("123");
 	}
 
@@ -132,9 +130,9 @@ public class PopupAskExit : MonoBehaviour
 	internal void QuitGame()
 	{
 		ProcessThreadCollection threads = Process.GetCurrentProcess().Threads;
-		foreach (object obj in threads)
+		foreach (ProcessThread thread in threads)
 		{
-			((ProcessThread)obj).Dispose();
+			thread.Dispose();
 		}
 		Process.GetCurrentProcess().Kill();
 	}

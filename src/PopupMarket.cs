@@ -25,11 +25,11 @@ public class PopupMarket : PopupBase
         {
             if (!isTimestampLoaded)
             {
-                var test = PlayerPrefs.GetString(TimestampKey, DateTime.UtcNow.ToFileTimeUtc().ToString());
-                var timeStamp = Convert.ToInt64(test);
+                var timestampString = PlayerPrefs.GetString(TimestampKey, DateTime.UtcNow.ToFileTimeUtc().ToString());
+                var fileTime = Convert.ToInt64(timestampString);
 
                 isTimestampLoaded = true;
-                _timestamp = DateTime.FromFileTimeUtc(timeStamp);
+                _timestamp = DateTime.FromFileTimeUtc(fileTime);
             }
             return _timestamp;
         }

@@ -99,10 +99,10 @@ public class PopupOfflineEarnings : PopupBase
 
         for (int i = 0; i < numRubies; i++)
         {
-            var ui = GarnoNo.MonoSingleton<ObjectPooler>.Instance.GetPooledObject<UIRubyPiece>();
-            ui.transform.SetParent(transform.parent);
+            var rubyPiece = GarnoNo.MonoSingleton<ObjectPooler>.Instance.GetPooledObject<UIRubyPiece>();
+            rubyPiece.transform.SetParent(transform.parent);
 
-            ui.StartAnimation();
+            rubyPiece.StartAnimation();
         }
     }
 }

@@ -51,11 +51,11 @@ public class RateController : MonoBehaviour
 	/// The index is zero-based, so stars 0..stars are lit; a value of 3 means four lit stars and
 	/// takes the high-rating path.
 	/// </summary>
-	public void Rate(int stars)
+	public void Rate(int starIndex)
 	{
 		for (int i = 0; i < this.stars.Length; i++)
 		{
-			if (i <= stars)
+			if (i <= starIndex)
 			{
 				// With no sprite assigned, a tint marks the state instead.
 				if (this.activeStarSprite != null)
@@ -76,7 +76,7 @@ public class RateController : MonoBehaviour
 				this.stars[i].image.color = Color.white;
 			}
 		}
-		if (stars >= 3)
+		if (starIndex >= 3)
 		{
 			BaseService.LogEvent("RateMeYes");
 			BaseService._instance.PopupRateOptions(false);

@@ -173,9 +173,9 @@ public class RoadFactory : MonoSingleton<RoadFactory>
             if (straightCount < 3 || possiblePathTypes.Count == 0)
                 possiblePathTypes.Add(RoadTypes.Straight);
 
-            RoadTypes roadTypes = possiblePathTypes.ElementAt(Random.Range(0, possiblePathTypes.Count));
+            RoadTypes pickedType = possiblePathTypes.ElementAt(Random.Range(0, possiblePathTypes.Count));
 
-            SpawnWithType(roadTypes);
+            SpawnWithType(pickedType);
         }
     }
 
@@ -500,23 +500,23 @@ public class RoadFactory : MonoSingleton<RoadFactory>
 
     public void UpdateActivePin()
     {
-        int index = activeRoads.IndexOf(LastEnteredRoad);
-        int index2 = activeRoads.IndexOf(lastActivePinRoad);
+        int enteredIndex = activeRoads.IndexOf(LastEnteredRoad);
+        int pinRoadIndex = activeRoads.IndexOf(lastActivePinRoad);
 
         // Only moves forward: a pin that is at or ahead of the entered piece is kept. A missing
         // pin road has index -1 and always allows a change.
-        if (index2 < index)
+        if (pinRoadIndex < enteredIndex)
         {
             currentCar.PinChanged();
 
-            if (index2 > -1)
+            if (pinRoadIndex > -1)
             {
                 lastActivePinRoad.DeactivatePin();
                 lastActivePinRoad = null;
             }
 
             // Searches only the entered piece and the next one for a pin.
-            for (int i = index; i < Mathf.Min(index + 2, activeRoads.Count); i++)
+            for (int i = enteredIndex; i < Mathf.Min(enteredIndex + 2, activeRoads.Count); i++)
             {
                 var road = activeRoads.ElementAt(i);
                 if (road.Pin != null)
@@ -551,10 +551,10 @@ public class RoadFactory : MonoSingleton<RoadFactory>
         int index = activeRoads.IndexOf(LastEnteredRoad);
         for (int i = index; i < activeRoads.Count; i++)
         {
-            var road1 = activeRoads[i];
-            if (road1 != null && road1.GetRoadType() == RoadTypes.Straight)
+            var candidate = activeRoads[i];
+            if (candidate != null && candidate.GetRoadType() == RoadTypes.Straight)
             {
-                road = road1;
+                road = candidate;
                 break;
             }
         }

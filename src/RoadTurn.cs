@@ -41,19 +41,18 @@ public class RoadTurn : RoadObject
 
     public override void ShowRubies(int count)
     {
-        float angle = 10;
+        float angleStep = 10;
         float r = 4.575f;
         // Start angle is random between (count-1)*10 and 80 degrees, at least 5, and each ruby
         // steps 10 degrees back along the arc radius 4.575.
-        float angle2 = Mathf.Max(Random.Range((count-1) * angle, 80) , 5);
+        float rubyAngle = Mathf.Max(Random.Range((count-1) * angleStep, 80) , 5);
         for (int i = 0; i < count; i++)
         {
-            float y = r - r * Mathf.Sin(Mathf.Deg2Rad * angle2);
-            float x = r * Mathf.Cos(Mathf.Deg2Rad * angle2);
-            // x and y are swapped on purpose to place the point on the arc relative to the piece.
-            SpawnRuby(new Vector3(y, x, 0));
+            float x = r - r * Mathf.Sin(Mathf.Deg2Rad * rubyAngle);
+            float y = r * Mathf.Cos(Mathf.Deg2Rad * rubyAngle);
+            SpawnRuby(new Vector3(x, y, 0));
 
-            angle2 += -angle;
+            rubyAngle += -angleStep;
         }
     }
 

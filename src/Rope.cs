@@ -17,20 +17,20 @@ public class Rope : RGMonoBehaviour {
         this.pinToConnect = pinToConnect;
 
         Vector3 target = pinToConnect.transform.position;
-        Vector3 vector = base.transform.position - target;
+        Vector3 pinToRope = base.transform.position - target;
         // Distance uses x and y only; z is ignored in this 2D view.
-        float num = Mathf.Sqrt(vector.x * vector.x + vector.y * vector.y);
+        float distance = Mathf.Sqrt(pinToRope.x * pinToRope.x + pinToRope.y * pinToRope.y);
 
         // Only the first connection animates and calls RopeConnected on completion; later calls
         // just resize.
         if (isFirst)
-            AnimateToPin(num);
+            AnimateToPin(distance);
         else
-            UpdateHeight(num);
+            UpdateHeight(distance);
 
-        float num2 = Helper.AngleBetweenVector2(base.transform.position, target);
+        float angle = Helper.AngleBetweenVector2(base.transform.position, target);
         // Subtracts 90 degrees because the sprite's length runs along its local up axis.
-        base.transform.rotation = Quaternion.Euler(0f, 0f, num2 - 90f);
+        base.transform.rotation = Quaternion.Euler(0f, 0f, angle - 90f);
     }
 
     public void Hide() {

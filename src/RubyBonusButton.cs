@@ -40,7 +40,7 @@ public class RubyBonusButton : RGMonoBehaviour
 
     public void RubyBonusScaleIn()
     {
-        iTween.ScaleTo(gameObject, iTween.Hash("scale", Vector3.one * 1f, "time", 0.25f,
+        iTween.ScaleTo(gameObject, iTween.Hash("scale", Vector3.one, "time", 0.25f,
             "easetype", iTween.EaseType.easeOutBack));
     }
 

@@ -25,15 +25,15 @@ public class SoundController : MonoBehaviour {
         DontDestroyOnLoad (gameObject);
         instance = this;
         musicSource = GetComponent<AudioSource> ();
-        isMusic = bool.Parse (PlayerPrefsController.GetStringData ("MUSIC_SETTING", "true"))? true : false;
-        isSound = bool.Parse (PlayerPrefsController.GetStringData ("SOUND_SETTING", "true"))? true : false;
-        musicSource.mute = isMusic ? false : true;
+        isMusic = bool.Parse (PlayerPrefsController.GetStringData ("MUSIC_SETTING", "true"));
+        isSound = bool.Parse (PlayerPrefsController.GetStringData ("SOUND_SETTING", "true"));
+        musicSource.mute = !isMusic;
         _listEff = new List<AudioSource>();
     }
     //---------------------------------------------------------
     public void SetMusic (bool _value) {
         isMusic = _value;
-        musicSource.mute = isMusic ? false : true;
+        musicSource.mute = !isMusic;
         PlayerPrefsController.SetStringData("MUSIC_SETTING", isMusic.ToString());
     }
         
@@ -44,7 +44,7 @@ public class SoundController : MonoBehaviour {
 
     public void ChangeSettingMusic () {
         isMusic = !isMusic;
-        musicSource.mute = isMusic ? false : true;
+        musicSource.mute = !isMusic;
         PlayerPrefsController.SetStringData("MUSIC_SETTING",isMusic.ToString());
     }
     public void ChangeSettingSound () {

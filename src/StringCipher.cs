@@ -77,19 +77,19 @@ public static class StringCipher {
     }
 
     public static string GenerateOTP () {
-        string strrandom = string.Empty;
+        string otp = string.Empty;
         byte[] buffer = new byte[4];
         for (int i = 0; i < length; i++) {
-            string temp = string.Empty;
+            string nextChar = string.Empty;
             do {
                 rng.GetBytes (buffer);
-                int mrand = (int)(BitConverter.ToUInt32 (buffer, 0) % (uint)alphabets.Length);
-                temp = alphabets.ToCharArray ()[mrand].ToString ();
+                int charIndex = (int)(BitConverter.ToUInt32 (buffer, 0) % (uint)alphabets.Length);
+                nextChar = alphabets.ToCharArray ()[charIndex].ToString ();
             }
-            while (strrandom.IndexOf (temp) != -1);
-            strrandom += temp;
+            while (otp.IndexOf (nextChar) != -1);
+            otp += nextChar;
         }
-        return strrandom;
+        return otp;
     }
     //---------------------
     static string privateKey = "YOUR_PRIVATE_KEY";

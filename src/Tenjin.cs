@@ -24,14 +24,14 @@ public static class Tenjin
 	public static BaseTenjin getInstance(string apiKey, string sharedSecret)
 	{
 		// Key and secret are joined so each pair gets its own cached instance.
-		string index = apiKey + "." + sharedSecret;
+		string instanceKey = apiKey + "." + sharedSecret;
 
-		if(!_instances.ContainsKey(index))
+		if(!_instances.ContainsKey(instanceKey))
 		{
-			_instances.Add(index, createTenjin(apiKey, sharedSecret));
+			_instances.Add(instanceKey, createTenjin(apiKey, sharedSecret));
 		}
 
-		return _instances[index];
+		return _instances[instanceKey];
 	}
 
 	private static BaseTenjin createTenjin(string apiKey, string sharedSecret)

@@ -120,9 +120,9 @@ public class ThrowCommentHandler : MonoSingleton<ThrowCommentHandler>
         greatText.gameObject.SetActive(false);
         perfectText.gameObject.SetActive(false);
 
-        var val = transform.localPosition;
+        var localPosition = transform.localPosition;
         // Parks the panel at x -640, offscreen on the side it enters from.
-        val.x = -640;
-        transform.localPosition = val;
+        localPosition.x = -640;
+        transform.localPosition = localPosition;
     }
 }

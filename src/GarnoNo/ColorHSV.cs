@@ -32,18 +32,18 @@ namespace GarnoNo
         {
             // Integer overloads take 0..255 per channel, so h = 128 gives about 0.502. Values
             // above 255 clamp to 1.
-            this.h = Mathf.Clamp01((float) h / 255f);
-            this.s = Mathf.Clamp01((float) s / 255f);
-            this.v = Mathf.Clamp01((float) v / 255f);
-            this.a = Mathf.Clamp01((float) a / 255f);
+            this.h = Mathf.Clamp01(h / 255f);
+            this.s = Mathf.Clamp01(s / 255f);
+            this.v = Mathf.Clamp01(v / 255f);
+            this.a = Mathf.Clamp01(a / 255f);
         }
 
         // Constructor.
         public ColorHSV(int h, int s, int v)
         {
-            this.h = Mathf.Clamp01((float) h / 255f);
-            this.s = Mathf.Clamp01((float) s / 255f);
-            this.v = Mathf.Clamp01((float) v / 255f);
+            this.h = Mathf.Clamp01(h / 255f);
+            this.s = Mathf.Clamp01(s / 255f);
+            this.v = Mathf.Clamp01(v / 255f);
             this.a = 1f;
         }
 

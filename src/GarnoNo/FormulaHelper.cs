@@ -10,12 +10,12 @@ namespace GarnoNo
         /// </summary>
         public static ulong CalculateValue(double baseValue, float multiplier, int level)
         {
-            return (ulong) (baseValue * Mathf.Pow(multiplier, (float) level));
+            return (ulong) (baseValue * Mathf.Pow(multiplier, level));
         }
 
         public static double CalculateValuePrecise(double baseValue, float multiplier, int level)
         {
-            return (baseValue * Mathf.Pow(multiplier, (float) level));
+            return (baseValue * Mathf.Pow(multiplier, level));
         }
 
         /// <summary>

@@ -16,23 +16,23 @@ namespace GarnoNo
         /// </summary>
         public static float DirectionToDegree(Vector2 dir)
         {
-            float f = 0f;
+            float angleRadians = 0f;
             if (dir.x > 0f)
             {
-                f = Mathf.Asin(dir.y);
+                angleRadians = Mathf.Asin(dir.y);
             }
             else if (dir.y > 0f)
             {
-                f = Mathf.Acos(dir.x);
+                angleRadians = Mathf.Acos(dir.x);
             }
             else
             {
-                float b = -dir.y;
-                b = Mathf.Clamp(b, -1f, 1f);
-                f = Mathf.Asin(b) + Mathf.PI;
+                float mirroredY = -dir.y;
+                mirroredY = Mathf.Clamp(mirroredY, -1f, 1f);
+                angleRadians = Mathf.Asin(mirroredY) + Mathf.PI;
             }
 
-            return (f * Mathf.Rad2Deg);
+            return (angleRadians * Mathf.Rad2Deg);
         }
 
         public static Vector2 DegreeToDirection(float deg)
@@ -99,7 +99,7 @@ namespace GarnoNo
         /// Enumerates the source several times (Count, foreach, ElementAt), so it must give the
         /// same items each time. Returns default(T) when it is empty.
         /// </summary>
-        public static T GetPriorityRandom<T>(IEnumerable<T> list, System.Func<T, int> predicate)
+        public static T GetPriorityRandom<T>(IEnumerable<T> list, System.Func<T, int> getPriority)
         {
             T selectedItem = default(T);
             int[] priorities = new int[list.Count()];
@@ -107,7 +107,7 @@ namespace GarnoNo
 
             foreach (var item in list)
             {
-                priorities[curIndex] = predicate(item);
+                priorities[curIndex] = getPriority(item);
                 curIndex++;
             }
 
@@ -193,10 +193,10 @@ namespace GarnoNo
         /// </summary>
         public static Vector3 RandomInsideXZCircle()
         {
-            var circleVal = UnityEngine.Random.value;
-            var rotVal = UnityEngine.Random.value * 360;
-            var rot = Matrix4x4.Rotate(Quaternion.Euler(0, rotVal, 0));
-            return rot * new Vector3(circleVal, 0, 0);
+            var radius = UnityEngine.Random.value;
+            var angleDegrees = UnityEngine.Random.value * 360;
+            var rot = Matrix4x4.Rotate(Quaternion.Euler(0, angleDegrees, 0));
+            return rot * new Vector3(radius, 0, 0);
         }
 
         #endregion

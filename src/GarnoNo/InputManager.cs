@@ -235,9 +235,9 @@ namespace GarnoNo
                 TouchPosReading = Vector2.zero;
                 if (Input.touchCount > 0)
                 {
-                    // Holds the full screen width, so a ratio above 0.5 means the right half: x
-                    // 700 on a 1080-wide screen gives about 0.65, which is the right side.
-                    int halfScreenWidth = Screen.width;
+                    // A ratio above 0.5 means the right half: x 700 on a 1080-wide screen gives
+                    // about 0.65, which is the right side.
+                    int screenWidth = Screen.width;
                     foreach (Touch touch in Input.touches)
                     {
                         if (TouchOverride != null && TouchOverride(touch.position))
@@ -246,7 +246,7 @@ namespace GarnoNo
                         // Touches over UI objects are not counted as screen touches.
                         if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(touch.fingerId))
                         {
-                            float posRate = touch.position.x / halfScreenWidth;
+                            float posRate = touch.position.x / screenWidth;
                             if (posRate > 0.5f) // Right Side
                             {
                                 RightSideTouchingReading = true;
@@ -288,13 +288,13 @@ namespace GarnoNo
                 DragDeltaReading = Vector2.zero;
                 TouchPosReading = Vector2.zero;
 
-                var halfScreenWidth = Screen.width;
+                var screenWidth = Screen.width;
 
                 // On non-Android platforms a held button sets both touching and down every frame.
                 // On Android, down is true only in TouchPhase.Began.
                 if (Input.GetMouseButton(0))
                 {
-                    var posRate = Input.mousePosition.x / halfScreenWidth;
+                    var posRate = Input.mousePosition.x / screenWidth;
                     if (posRate > 0.5f) // Right Side
                     {
                         RightSideTouchingReading = true;

@@ -79,8 +79,7 @@ namespace GarnoNo
             // about to be unloaded.
             ObjectPooler.CallAllPooledObjects();
 
-            var prevSceneTmp = LoadingManager.Instance.PreviousScene;
-            SceneManager.UnloadSceneAsync(prevSceneTmp);
+            SceneManager.UnloadSceneAsync(LoadingManager.Instance.PreviousScene);
             SceneManager.LoadScene(name, LoadSceneMode.Additive);
             // Tracks only the last scene loaded here, so permanent scenes are never unloaded by
             // this.

@@ -30,12 +30,12 @@ namespace GarnoNo
                     // offline time comes out as zero instead of the full span since the file-time
                     // epoch.
                     string timestampString = PlayerPrefs.GetString(TimestampKey, DateTime.UtcNow.ToFileTimeUtc().ToString());
-                    long binaryTimestamp = Convert.ToInt64(timestampString);
+                    long fileTime = Convert.ToInt64(timestampString);
 
                     // The value is read from PlayerPrefs only once per instance. After that the
                     // cached field is used, and the setter keeps it in step.
                     isTimestampLoaded = true;
-                    timestamp = DateTime.FromFileTimeUtc(binaryTimestamp);
+                    timestamp = DateTime.FromFileTimeUtc(fileTime);
                 }
 
                 return timestamp;
@@ -274,15 +274,15 @@ namespace GarnoNo
                 rubiesToCollect = resultRuby;
                 // A fresh copy of the template is made each time. The template itself is never
                 // shown.
-                var instance = GameObject.Instantiate(offlineEarningsPopUpTemplate);
+                var popup = GameObject.Instantiate(offlineEarningsPopUpTemplate);
 
-                instance.OnButtonTap += CollectPressed;
-                instance.AnimTime = AnimTime;
+                popup.OnButtonTap += CollectPressed;
+                popup.AnimTime = AnimTime;
 
                 // The popup is shown before Init, so Init runs on an instance the manager already
                 // holds.
-                MonoSingleton<PopupManager>.Instance.Show(instance, 0);
-                instance.Init(rubiesToCollect);
+                MonoSingleton<PopupManager>.Instance.Show(popup, 0);
+                popup.Init(rubiesToCollect);
             }
         }
 

@@ -74,10 +74,9 @@ public class OnScreenJoystick : MonoBehaviour {
         }
 
         // Both the base and the head are visible only while the pointer is held.
-        var jb = GetComponent<Image>();
-        var active = IsJoystickActive;
-        JoystickHead.enabled = active;
-        jb.enabled = active;
+        var baseImage = GetComponent<Image>();
+        JoystickHead.enabled = IsJoystickActive;
+        baseImage.enabled = IsJoystickActive;
     }
 
     void HandleSmoothing()
@@ -139,15 +138,15 @@ public class OnScreenJoystick : MonoBehaviour {
 
     void HandleInput()
     {
-        Vector3 vector = Input.mousePosition;
+        Vector3 pointerPosition = Input.mousePosition;
 
         //for debug
-        JoystickHead.transform.position = vector;
+        JoystickHead.transform.position = pointerPosition;
 
         // Screen position is written straight into world position, so this assumes a screen-space
         // overlay canvas.
-        rt.position = vector;
-        StartPosition = vector;
+        rt.position = pointerPosition;
+        StartPosition = pointerPosition;
     }
 }
 }

@@ -35,7 +35,7 @@ namespace GarnoNo
 
             // A stored 0 or a missing key means a new user, and the flag is then saved as 1. So
             // only the very first Init sees true, unless SetNewUser(true) is called.
-            IsNewUser = PlayerPrefs.GetInt(NewUserKey, 0) == 0? true : false;
+            IsNewUser = PlayerPrefs.GetInt(NewUserKey, 0) == 0;
 
             // This is a literal string, and it must stay equal to NewUserKey.
             PlayerPrefs.SetInt("IsNewUser", 1);

@@ -187,7 +187,6 @@ namespace GarnoNo
 
         public static string GetOrderText(this int index)
         {
-            string orderText = string.Empty;
 
             // Double digit numbers between 10-19 end in th, e.g. 12th, 18th.
             int indexMod100 = index % 100;
@@ -246,10 +245,10 @@ namespace GarnoNo
 
             // The value is cut to 4 characters, and a trailing dot is then trimmed. For example,
             // 123456 gives 123.46, which becomes "123k", while 1500 gives "1.50k".
-            string de = string.Format("{0:0.00}", num / Math.Pow(1000, magnitude));
-            de = de.Substring(0, 4).Trim('.');
+            string scaledText = string.Format("{0:0.00}", num / Math.Pow(1000, magnitude));
+            scaledText = scaledText.Substring(0, 4).Trim('.');
 
-            return string.Format("{0}{1}", de, "kmbtqQZM".ElementAt(magnitude - 1));
+            return string.Format("{0}{1}", scaledText, "kmbtqQZM".ElementAt(magnitude - 1));
         }
 
         public static string AbbrivateNum(this double num)
@@ -261,10 +260,10 @@ namespace GarnoNo
 
             int magnitude = Math.Min((int)(Math.Log(num) / Math.Log(1000)), 8);
 
-            string de = string.Format("{0:0.00}", num / Math.Pow(1000, magnitude));
-            de = de.Substring(0, 4).Trim('.');
+            string scaledText = string.Format("{0:0.00}", num / Math.Pow(1000, magnitude));
+            scaledText = scaledText.Substring(0, 4).Trim('.');
 
-            return string.Format("{0}{1}", de,"kmbtqQZM".ElementAt(magnitude - 1));
+            return string.Format("{0}{1}", scaledText,"kmbtqQZM".ElementAt(magnitude - 1));
         }
 
         #endregion

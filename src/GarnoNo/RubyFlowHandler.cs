@@ -85,15 +85,14 @@ namespace GarnoNo
         {
             var delay = 0.0f;
 
-            var time = Time;
             // amount must be nonzero, or the ulong division throws DivideByZeroException. Example:
             // 1000 over 3 rubies gives 333 each with surplus 1, so the first ruby carries 334.
-            var ceil = totalValue / amount;
+            var baseShare = totalValue / amount;
             var surplus = (uint) (totalValue % amount);
 
             // Staggers the launches across Time. Example: 0.5 s and 10 rubies start 0.05 s apart.
             // The delay only grows when the pool returned a ruby.
-            var incrementDelay = time / amount;
+            var incrementDelay = Time / amount;
 
             for (var i = 0; i < amount; i++)
             {
@@ -113,7 +112,7 @@ namespace GarnoNo
                     ruby.transform.localRotation = Quaternion.identity;
 
                     ruby.MoveTarget = target;
-                    ruby.RubyValue = ceil;
+                    ruby.RubyValue = baseShare;
                     ruby.RubyValue += (ulong) (i < surplus ? 1 : 0);
 
                     // Delegates are immutable, so each ruby keeps the listeners present at spawn
@@ -160,11 +159,10 @@ namespace GarnoNo
         {
             var delay = 0.0f;
 
-            var time = TwoStepTime;
-            var ceil = totalValue / amount;
+            var baseShare = totalValue / amount;
             var surplus = (uint) (totalValue % amount);
 
-            var incrementDelay = time / amount;
+            var incrementDelay = TwoStepTime / amount;
 
             for (var i = 0; i < amount; i++)
             {
@@ -180,7 +178,7 @@ namespace GarnoNo
                     ruby.transform.localRotation = Quaternion.identity;
 
                     ruby.MoveTarget = target;
-                    ruby.RubyValue = ceil;
+                    ruby.RubyValue = baseShare;
                     ruby.RubyValue += (ulong) (i < surplus ? 1 : 0);
 
                     ruby.OnRubyReach = OnRubyReach;

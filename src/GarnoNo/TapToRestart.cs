@@ -25,10 +25,10 @@ namespace GarnoNo
         {
             // animation time of come
             restartText.gameObject.SetActive(true);
-            CommentAnimation();
+            PlayAppearAnimation();
         }
 
-        void CommentAnimation()
+        void PlayAppearAnimation()
         {
             // Slides in to local x -100 in 0.25 s while scaling y to 1, then moves on to the show
             // step.

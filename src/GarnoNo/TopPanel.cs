@@ -129,14 +129,14 @@ namespace GarnoNo
 
         public void UpdateHighscoreUI()
         {
-            int highNum = (int)MonoSingleton<RGUserDataManager>.Instance.HighScore;
-            float val = Mathf.Min((highNum - startPoint) * 1.0f / (destinationPoint - startPoint), 1);
+            int highScore = (int)MonoSingleton<RGUserDataManager>.Instance.HighScore;
+            float val = Mathf.Min((highScore - startPoint) * 1.0f / (destinationPoint - startPoint), 1);
             float newWidth = barWidth * val;
             highscoreBg.anchoredPosition = new Vector2(newWidth - barWidth * 0.5f, highscoreBg.anchoredPosition.y);
             // The text sits 15 units right of the marker.
             highscoreText.rectTransform.anchoredPosition = new Vector2(newWidth - barWidth * 0.5f + 15, highscoreText.rectTransform.anchoredPosition.y);
 
-            highscoreText.text = string.Format("{0}", highNum);
+            highscoreText.text = string.Format("{0}", highScore);
 
             // Hides the marker when it would sit under 10% of the bar.
             if (val < 0.1f)

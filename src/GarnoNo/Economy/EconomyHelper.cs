@@ -24,7 +24,7 @@ namespace GarnoNo.Economy
         /// EconomyValues.
         /// </summary>
         public ulong GetValue(int index, EconomyDetail detail, int level) {
-            return FormulaHelper.CalculateValue((double)System.Linq.Enumerable.ElementAt<double>((System.Collections.Generic.IEnumerable<double>)detail.EconomyValues, index), detail.BaseValue, level);
+            return FormulaHelper.CalculateValue(System.Linq.Enumerable.ElementAt(detail.EconomyValues, index), detail.BaseValue, level);
         }
     }
 }

@@ -80,11 +80,11 @@ namespace GarnoNo.RubyFlow
                 var distortionAmount = DistortedMovementSettings.DistortionDirection.normalized * DistortedMovementSettings.DistortionMagnitude;
                 // Slows down over the last 100 units: at 50 units away it moves at half speed, at
                 // 3 units at 3%.
-                var distanceMagnitude = Mathf.Clamp01(distanceVector.magnitude / 100f);
+                var slowdownFactor = Mathf.Clamp01(distanceVector.magnitude / 100f);
                 // The distortion added to the unit direction bends the path; with magnitude 1 at
                 // right angles the ruby starts at 45 degrees, then straightens as the magnitude
                 // fades.
-                var displacement = (distanceVector.normalized + distortionAmount) * DistortedMovementSettings.Speed * TimeManager.DeltaTime * distanceMagnitude;
+                var displacement = (distanceVector.normalized + distortionAmount) * DistortedMovementSettings.Speed * TimeManager.DeltaTime * slowdownFactor;
                 transform.localPosition += displacement.xy0();
                 yield return null;
                 distanceVector = MoveTarget - transform.localPosition.xy();

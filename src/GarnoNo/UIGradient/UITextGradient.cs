@@ -15,8 +15,6 @@ namespace GarnoNo.UIGradient
         {
             if (enabled)
             {
-                var rectTransform = graphic.rectTransform.rect;
-
                 var dir = UIGradientUtils.RotationDir(m_angle);
                 UIGradientUtils.Matrix2x3 local = UIGradientUtils.LocalPositionMatrix(new Rect(0,0,1,1), dir);
                 UIVertex vertex = new UIVertex();
