@@ -37,7 +37,7 @@ public class ChangeNameController : MonoBehaviour {
 	}
 	IEnumerator SubmitName(string newName){
 		_myTxtMessage.text = "Submit your name...";
-		yield return StartCoroutine (HTTPControllerScript.ChangeName(newName, int.Parse("25"), result => {
+		yield return StartCoroutine (HTTPControllerScript.ChangeName(newName, int.Parse(GameSetting._modeIDServer), result => {
 			
 			if (string.IsNullOrEmpty (result) || result.Contains ("fail")) {
 				_myTxtMessage.text = "Change name fail";

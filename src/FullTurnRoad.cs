@@ -29,7 +29,7 @@ public class FullTurnRoad : RoadTurn
         for (int i = 0; i < count; i++)
         {
             // Points lie on a circle of the base radius centred at (radius, 0).
-            float x = 3.305f - radius * Mathf.Sin(Mathf.Deg2Rad * startAngle);
+            float x = radius - radius * Mathf.Sin(Mathf.Deg2Rad * startAngle);
             float y = radius * Mathf.Cos(Mathf.Deg2Rad * startAngle);
             SpawnRuby(new Vector3(x, y));
             startAngle -= spaceBetween;

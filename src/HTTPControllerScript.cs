@@ -31,8 +31,8 @@ class HTTPControllerScript
             urlRequest = "";
 
             deviceID = SystemInfo.deviceUniqueIdentifier;
-            gameID = "23";
-            modeID = "25";
+            gameID = GameSetting._gameIDServer;
+            modeID = GameSetting._modeIDServer;
             _idOS = 0;
         }
     }

@@ -85,7 +85,7 @@ public class LeaderboardController : PopupBase
 
     public IEnumerator LoadData()
     {
-        modeID = int.Parse("25");
+        modeID = int.Parse(GameSetting._modeIDServer);
         yield return StartCoroutine(HTTPControllerScript.SubmitScore(highScore, _myName, modeID, result =>
         {
             ReadData(result);

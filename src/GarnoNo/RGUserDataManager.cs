@@ -37,8 +37,7 @@ namespace GarnoNo
             // only the very first Init sees true, unless SetNewUser(true) is called.
             IsNewUser = PlayerPrefs.GetInt(NewUserKey, 0) == 0;
 
-            // This is a literal string, and it must stay equal to NewUserKey.
-            PlayerPrefs.SetInt("IsNewUser", 1);
+            PlayerPrefs.SetInt(NewUserKey, 1);
 
             Currency = PlayerPrefs.GetInt(CurrencyKey, 0);
         }
