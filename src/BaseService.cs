@@ -180,8 +180,8 @@ public class BaseService : MonoBehaviour
     {
         // Cache file name is the kind plus the game id, for example "icon" and "12" give
         // icon12.png in persistentDataPath.
-        string imageName = (isIcon ? "icon" : "banner") + _idGame;
-        string _dataPath = Application.persistentDataPath + "/" + imageName + ".png";
+        string _imageName = (isIcon ? "icon" : "banner") + _idGame;
+        string _dataPath = Application.persistentDataPath + "/" + _imageName + ".png";
         // Downloads only when no cached file exists, so a stale image is never refreshed.
         if (!FileController.isHaveImg(_dataPath))
         {
