@@ -44,15 +44,22 @@ namespace Host
             SortingLayer.NameToID("Road");
             SortingLayer.NameToID("OverRoad");
 
-            var http = typeof(BaseService).Assembly.GetType("HTTPControllerScript", true);
-            http.GetField("urlRequest").SetValue(null, null);
-            http.GetMethod("SetUrl").Invoke(null, null);
+            PointAt(serverUrl);
             BeginScenceController.isViewedAds = false;
-            if (!string.IsNullOrEmpty(serverUrl)) http.GetField("urlRequest").SetValue(null, serverUrl.TrimEnd('/'));
 
             new Scenes().Register();
             SceneManager.LoadScene(0);
             Engine.Step(FrameTime);
+        }
+
+        /// <summary>The game server setting: identifiers first (SetUrl fills them only while the address is empty), then the address.
+        /// HTTPControllerScript is internal to the game's assembly, so its statics are reached by name.</summary>
+        public static void PointAt(string serverUrl)
+        {
+            var http = typeof(BaseService).Assembly.GetType("HTTPControllerScript", true);
+            http.GetField("urlRequest").SetValue(null, null);
+            http.GetMethod("SetUrl").Invoke(null, null);
+            if (!string.IsNullOrEmpty(serverUrl)) http.GetField("urlRequest").SetValue(null, serverUrl.TrimEnd('/'));
         }
 
         public void Run(TextReader input)

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -56,15 +57,6 @@ public class ServerRulesTests : IClassFixture<GameServerProcess>
 
     public ServerRulesTests(GameServerProcess server) => this.server = server;
 
-    /// <summary>The server setting as the start makes it: identifiers first (SetUrl fills them only while the address is empty), then the address.
-    /// HTTPControllerScript is internal to the game's assembly, so its statics are reached by name.</summary>
-    private static void PointAt(string url)
-    {
-        Http.GetField("urlRequest").SetValue(null, null);
-        Http.GetMethod("SetUrl").Invoke(null, null);
-        Http.GetField("urlRequest").SetValue(null, url);
-    }
-
     private static string Config(string[] ids, int rate) =>
         "{\"banner\":\"" + ids[0] + "\",\"int\":\"" + ids[1] + "\",\"fb_banner\":\"" + ids[2] + "\",\"fb_int\":\"" + ids[3] +
         "\",\"active\":1,\"ads_rate\":" + rate + ",\"ads_click\":1,\"first_ads\":1}";
@@ -77,7 +69,7 @@ public class ServerRulesTests : IClassFixture<GameServerProcess>
         foreach (var key in new[] { "CONFIG_fb_BANNER", "CONFIG_fb_INTER" }) PlayerPrefs.SetString(key, SavedFbBanner);
         PlayerPrefs.SetInt("ADS_RATE", 2);
         File.WriteAllText(server.ConfigPath, reply);
-        PointAt(server.Url);
+        GameHost.PointAt(server.Url);
         TestWorld.Add<AdsController>();
         TestWorld.Add<AdsAdmobScript>();
         TestWorld.Add<AdsFANScript>();
@@ -103,7 +95,7 @@ public class ServerRulesTests : IClassFixture<GameServerProcess>
     {
         TestWorld.Fresh();
         File.WriteAllText(server.ConfigPath, Config(SavedIds, 2));
-        PointAt(server.Url);
+        GameHost.PointAt(server.Url);
         string reply = null;
         TestWorld.Add<AdsController>().StartCoroutine((IEnumerator)Http.GetMethod("GetAdsRate").Invoke(null, new object[] { (Action<string>)(r => reply = r) }));
         TestWorld.Frames(5);
